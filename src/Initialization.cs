@@ -70,7 +70,7 @@ public sealed class Initialization : H5Object
 
 		// ---
 
-		SingletonGameObject<PoolManager>.Instance.Initialization( Initialization.kTAG.UIRoot.ToString() );
+		SingletonGameObject<PoolManager>.Instance.Initialization( kTAG.UIRoot.ToString() );
 		SingletonGameObject<PoolManager>.Instance.Create<UIToast>( Constants.kPREFAB_UI_TOAST, 1 );
 
 		TwitterKit.Unity.Twitter.Init();

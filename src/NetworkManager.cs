@@ -555,7 +555,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
     /// <param name="_assessRewardData"></param>
     /// <param name="_callback"></param>
     /// <param name="_type"></param>
-    public void ReqFinishedTodo(int _episodeIndex, ASSESS_REWARD_DATA _assessRewardData, Action _callback, kEVENT_TYPE _type)
+    public void ReqFinishedTodo(int _episodeIndex, ASSESS_REWARD_DATA _assessRewardData, Action _callback, kEVENT_TYPE _type = kEVENT_TYPE.None)
     {
         MAIL_DATA newGiftMail = null;
         MAIL_DATA newTutorialMail = null;

@@ -667,7 +667,7 @@ public sealed class ScriptManager : SingletonGameObject<ScriptManager>
         if (m_EventType == kEVENT_TYPE.Tutorial)
         {
             var type = SingletonGameObject<TutorialManager>.Instance.GetTutorialType();
-            if(type == TutorialManager.kTUTORIAL.BASIC)
+            if(type == TutorialManager.kTUTORIAL.Prol)
             {
                 GameManager.Instance.Hide<UILobby>();
                 GameManager.Instance.Show<UIAsset>();

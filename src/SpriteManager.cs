@@ -266,7 +266,7 @@ public sealed class SpriteManager : SingletonObject<SpriteManager>
 	/// The fade is pushed first, then fetched back, so GetObject returns the instance that was just
 	/// created.
 	/// </summary>
-	public void BeginFade(System.Action<bool> _callback, UIFade.kNOTIFY _fadeType, float _during = 1f)
+	public void BeginFade(System.Action<bool> _callback, UIFade.kNOTIFY _fadeType = UIFade.kNOTIFY.FadeOutIn, float _during = 1f)
 	{
 		SingletonGameObject<GameManager>.Instance.Push<UIFade>(Constants.kPREFAB_UI_FADE);
 		

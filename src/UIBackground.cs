@@ -40,7 +40,7 @@ public sealed class UIBackground : H5Layer
             m_Texture.mainTexture = texture;
         }
         else{
-            D.Assert(false);
+            H5Debug.Assert(false);
         }
         Show();
     }

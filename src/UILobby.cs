@@ -589,7 +589,7 @@ public sealed class UILobby : H5Layer
 
 	void RegistLocalPush()
 	{
-		ConfigData data = SingletonObject<DataManager>.Instance.GetConfigData();
+		CONFIG_DATA data = SingletonObject<DataManager>.Instance.GetConfigData();
 		// Does nothing when push is turned off in the config.
 		if (!data.PUSH)
 		{

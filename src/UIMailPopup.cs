@@ -141,7 +141,7 @@ public sealed class UIMailPopup : H5Layer
         for (int i = 0; i < count; ++i)
         {
             UIItemSlot slot     = PoolManager.Instance.Pop<UIItemSlot>(m_ScrollView.transform);
-            slot.UpdateUI(m_MailData.REWARD[i]);
+            slot.UpdateUI(m_MailData.REWARD[i], false);
             // A nonzero OBTAIN_DT means the rewards were already claimed, so each slot is greyed
             // out.
             slot.SetBlackOut(m_MailData.OBTAIN_DT == 0 ? false : true);

@@ -214,7 +214,7 @@ public sealed class UIValidClient : H5Layer
                 // 다시 서버 데이터 요청부터
                 ReqGetServerData();
             }
-            else if (_result == H5LocalBundleManager.kRESULT_TYPE.Complete)
+            else if (_result == H5LocalBundleManager.kRESULT_TYPE.None)
             {
                 m_bDownloadProgress = false;
 
@@ -269,7 +269,7 @@ public sealed class UIValidClient : H5Layer
                 // 다시 서버 데이터 요청부터
                 ReqGetServerData();
             }
-            else if (_result == H5BundleManager.kRESULT_TYPE.Complete)
+            else if (_result == H5BundleManager.kRESULT_TYPE.None)
             {                
                 m_bDownloadProgress = false;
                 

@@ -90,7 +90,7 @@ namespace Bratara
             }
             else
             {
-				TELVIREN.log("ERROR> " + _unitName + " type is not exist in banner dictionary");
+				H5Debug.LogError("ERROR> " + _unitName + " type is not exist in banner dictionary");
             }
         }
 
@@ -108,7 +108,7 @@ namespace Bratara
 			}
 			else
 			{
-				TELVIREN.log("ERROR> " + _unitName + " type is not exist in banner dictionary");
+				H5Debug.LogError("ERROR> " + _unitName + " type is not exist in banner dictionary");
 			}
         }
 
@@ -154,7 +154,7 @@ namespace Bratara
 			}
 			else
 			{
-				TELVIREN.log("ERROR> " + _unitName + "type is not exist in Interstitial dictionary");
+				H5Debug.LogError("ERROR> " + _unitName + "type is not exist in Interstitial dictionary");
 			}
 
 			return false;
@@ -207,7 +207,7 @@ namespace Bratara
 			}
 			else
 			{
-				TELVIREN.log("ERROR> " + _unitName + "type is not exist in Reward dictionary");
+				H5Debug.LogError("ERROR> " + _unitName + "type is not exist in Reward dictionary");
 			}
 
 			return false;
