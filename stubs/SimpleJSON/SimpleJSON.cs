@@ -155,11 +155,6 @@ namespace SimpleJSON
 			}
 		}
 
-		public override JSONNode this[int aIndex]
-		{
-			get { return (aIndex >= 0 && aIndex < m_Dict.Count) ? m_Dict.GetAt(aIndex).Value : null; }
-		}
-
 		public override int Count { get { return m_Dict.Count; } }
 
 		public override JSONNode Remove(string aKey)
@@ -186,7 +181,7 @@ namespace SimpleJSON
 	{
 		readonly string m_Text;
 
-		public JSONString(string _text) { m_Text = _text ?? ""; }
+		internal JSONString(string _text) { m_Text = _text ?? ""; }
 
 		public override string Value { get { return m_Text; } }
 
@@ -224,7 +219,7 @@ namespace SimpleJSON
 	{
 		readonly bool m_Value;
 
-		public JSONBool(bool _value) { m_Value = _value; }
+		internal JSONBool(bool _value) { m_Value = _value; }
 
 		public override string Value { get { return m_Value ? "true" : "false"; } }
 

@@ -62,7 +62,7 @@ namespace UnityEngine
 		static readonly Dictionary<Type, ScriptableObject> s_Assets = new Dictionary<Type, ScriptableObject>();
 		static readonly string[] s_TextExtensions = { ".json", ".txt", ".bytes", ".csv", ".xml" };
 
-		internal static void Clear() => s_Cache.Clear();
+		internal static void Clear() { s_Cache.Clear(); s_Depths = null; }
 
 		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
@@ -103,6 +103,28 @@ namespace UnityEngine
 			return null;
 		}
 
+		static Dictionary<string, int> s_Depths;
+
+		/// <summary>The panel depth of a prefab, from Prefabs/PanelDepth.json (script name to depth; 0 when absent).</summary>
+		static int PanelDepth(string _script)
+		{
+			if (s_Depths == null)
+			{
+				var text = Load<TextAsset>("Prefabs/PanelDepth");
+				s_Depths = text == null ? new Dictionary<string, int>() : System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, int>>(text.text);
+			}
+			return s_Depths.TryGetValue(_script, out int depth) ? depth : 0;
+		}
+
+		/// <summary>A prefab held in a field (m_PrefabNoticeSlot): the placeholder of the script whose name ends so (UINoticeSlot).</summary>
+		static GameObject PrefabOf(string _suffix)
+		{
+			if (_suffix.Length == 0) return null;
+			var script = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException) { return new Type[0]; } })
+				.FirstOrDefault(t => t.Name.EndsWith(_suffix) && t.IsClass && !t.IsAbstract && typeof(Component).IsAssignableFrom(t));
+			return script == null ? null : Placeholder(script, true);
+		}
+
 		internal static Type ScriptType(string _name)
 		{
 			foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
@@ -135,6 +157,8 @@ namespace UnityEngine
 		{
 			var go = new GameObject(_script.Name, true);
 			go.m_ActiveSelf = _asset;
+			// each screen of NGUI draws in a panel of its own, at the depth its prefab sets
+			go.AddComponent<UIPanel>().depth = PanelDepth(_script.Name);
 			var c = go.AddComponent(_script);
 			Fill(c, go, 0);
 			if (!_asset) { go.m_IsAsset = false; foreach (var child in go.GetComponentsInChildren<Transform>(true)) child.gameObject.m_IsAsset = false; Scene.s_Roots.Add(go); }
@@ -151,6 +175,7 @@ namespace UnityEngine
 				if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { if (f.GetValue(_target) == null) f.SetValue(_target, Activator.CreateInstance(ft)); continue; }
 				if (f.GetValue(_target) != null || _depth > 4) continue;
 				if (typeof(ScriptableObject).IsAssignableFrom(ft)) f.SetValue(_target, Asset(ft));
+				else if (ft == typeof(GameObject) && f.Name.StartsWith("m_Prefab") && PrefabOf(f.Name.Substring(8)) is GameObject prefab) f.SetValue(_target, prefab);
 				else if (typeof(GameObject) == ft || typeof(Transform) == ft || typeof(Component).IsAssignableFrom(ft))
 				{
 					var child = new GameObject(f.Name, true);
