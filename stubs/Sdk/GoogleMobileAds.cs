@@ -106,7 +106,9 @@ namespace GoogleMobileAds.Api
 		/// <summary>Stand-in switch for tests: while true, LoadAd finds no ad and leaves the video unloaded.</summary>
 		public static bool NoFill = false;
 
-		static readonly RewardBasedVideoAd s_Instance = new RewardBasedVideoAd();
+		static RewardBasedVideoAd s_Instance = new RewardBasedVideoAd();
+
+		static RewardBasedVideoAd() { StandIn.Resetting += () => { s_Instance = new RewardBasedVideoAd(); NoFill = false; }; }
 
 		bool m_bLoaded;
 

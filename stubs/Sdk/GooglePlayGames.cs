@@ -47,6 +47,8 @@ namespace GooglePlayGames
 
 		PlayGamesPlatform() { }
 
+		static PlayGamesPlatform() { StandIn.Resetting += () => { s_Instance = null; s_Configuration = default; }; }
+
 		public static bool DebugLogEnabled { get; set; }
 
 		internal static PlayGamesClientConfiguration Configuration

@@ -17,6 +17,8 @@ namespace IgaworksUnityAOS
 		public static rewardInfoCallback OnGetRewardInfo;
 		public static didGiveRewardCallback OnDidGiveRewardItemRequestResult;
 
+		static IgaworksUnityPluginAOS() { StandIn.Resetting += () => { StandInPoints = 0; OnClosedOfferwallPage = null; OnGetRewardInfo = null; OnDidGiveRewardItemRequestResult = null; }; }
+
 		public static void InitPlugin()
 		{
 		}

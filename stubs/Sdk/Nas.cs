@@ -10,7 +10,9 @@ namespace Nas
 		/// <summary>Stand-in switch for tests: the user's point balance on the offerwall (default 0); a purchase reduces it.</summary>
 		public static int StandInPoints = 0;
 
-		static readonly Plugin s_Instance = new Plugin();
+		static Plugin s_Instance = new Plugin();
+
+		static Plugin() { StandIn.Resetting += () => { StandInPoints = 0; s_Instance = new Plugin(); }; }
 
 		string m_sGameObjectName;
 

@@ -24,6 +24,8 @@ namespace UnityEngine
 	{
 		static ILocalUser s_LocalUser = new NoLocalUser();
 
+		static Social() { StandIn.Resetting += () => s_LocalUser = new NoLocalUser(); }
+
 		public static ILocalUser localUser
 		{
 			get { return s_LocalUser; }

@@ -24,6 +24,16 @@ namespace TapjoyUnity
 
 		public static bool IsConnected { get; private set; }
 
+		static Tapjoy()
+		{
+			UnityEngine.StandIn.Resetting += () =>
+			{
+				StandInPoints = 0; IsConnected = false;
+				OnGetCurrencyBalanceResponse = null; OnGetCurrencyBalanceResponseFailure = null;
+				OnSpendCurrencyResponse = null; OnSpendCurrencyResponseFailure = null;
+			};
+		}
+
 		public static void Connect()
 		{
 			IsConnected = true;
@@ -83,6 +93,15 @@ namespace TapjoyUnity
 		public static event OnContentDismissHandler OnContentDismiss;
 		public static event OnPurchaseRequestHandler OnPurchaseRequest;
 		public static event OnRewardRequestHandler OnRewardRequest;
+
+		static TJPlacement()
+		{
+			UnityEngine.StandIn.Resetting += () =>
+			{
+				OnRequestSuccess = null; OnRequestFailure = null; OnContentReady = null; OnContentShow = null;
+				OnContentDismiss = null; OnPurchaseRequest = null; OnRewardRequest = null;
+			};
+		}
 
 		bool m_bContentReady;
 

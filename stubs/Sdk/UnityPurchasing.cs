@@ -20,6 +20,8 @@ namespace UnityEngine.Purchasing
 		/// <summary>Stand-in switch for tests (default false): when true, a purchase is paid and delivered with a receipt.</summary>
 		public static bool Pays = false;
 
+		static StandInStore() { StandIn.Resetting += () => Pays = false; }
+
 		internal const string Name = "StandInStore";
 
 		static readonly HashSet<string> s_IssuedReceipts = new HashSet<string>();

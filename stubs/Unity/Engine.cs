@@ -88,9 +88,13 @@ namespace UnityEngine
 		public static IEnumerable<GameObject> SceneObjects(bool _includeInactive) => Scene.AllObjects(_includeInactive);
 		public static IEnumerable<GameObject> Roots => Scene.s_Roots;
 
+		/// <summary>What the stand-ins of outside libraries keep in statics, dropped at a new start of the program.</summary>
+		internal static event Action Resetting;
+
 		/// <summary>An empty scene: a new start of the program, with the persistent folder given.</summary>
 		public static void Reset(string _persistentPath)
 		{
+			Resetting?.Invoke();
 			Scene.Clear();
 			Scheduler.Clear();
 			Resources.Clear();
