@@ -48,7 +48,7 @@ namespace GameTests
 
 		public string Screen => Host.Screen();
 
-		public static T Screen<T>() where T : H5Object => GameManager.Instance.GetObject<T>();
+		public static T Layer<T>() where T : H5Object => GameManager.Instance.GetObject<T>();
 
 		public static string Text(int _code) => TextManager.Instance.GetText(_code);
 

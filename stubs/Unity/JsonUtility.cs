@@ -34,9 +34,9 @@ namespace UnityEngine
 		{
 			foreach (var f in Clone.SerializedFields(_target.GetType()))
 			{
-				if (!_object.TryGetProperty(f.Name, out var value)) continue;
 				if (typeof(Object).IsAssignableFrom(f.FieldType)) continue;
-				f.SetValue(_target, Read(value, f.FieldType, f.GetValue(_target)));
+				if (_object.TryGetProperty(f.Name, out var value)) f.SetValue(_target, Read(value, f.FieldType, f.GetValue(_target)));
+				else if (f.GetValue(_target) == null) f.SetValue(_target, Clone.Empty(f.FieldType, 0));
 			}
 		}
 

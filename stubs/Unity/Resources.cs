@@ -143,7 +143,7 @@ namespace UnityEngine
 		internal static ScriptableObject Asset(Type _type)
 		{
 			if (!s_Assets.TryGetValue(_type, out var asset))
-				s_Assets[_type] = asset = (ScriptableObject)Activator.CreateInstance(_type, true);
+				s_Assets[_type] = asset = (ScriptableObject)Clone.Defaults(Activator.CreateInstance(_type, true), 0);
 			return asset;
 		}
 
