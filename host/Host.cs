@@ -53,6 +53,7 @@ namespace GameHost
 				case "tap": StandIn.Tap(); StandIn.Frame(); break;
 				case "back": StandIn.Key(KeyCode.Escape); StandIn.Frame(); break;
 				case "logo": return Press("UILogo", "DisposeLogo");
+				case "end" when words.Length == 3: return AnimationEnd(words[1], words[2]);
 				case "press" when words.Length == 3: return Press(words[1], words[2]);
 				case "type" when words.Length >= 3: return SetWidget(words[1], words[2], string.Join(" ", words.Skip(3)), null);
 				case "slide" when words.Length >= 4: return SetWidget(words[1], words[2], words[3], words.ElementAtOrDefault(4));
@@ -88,6 +89,17 @@ namespace GameHost
 		{
 			var target = Find(_spec);
 			if (target == null || !StandIn.SendMessage(target, _method)) { m_Out.WriteLine("no " + _spec + "." + _method); return true; }
+			StandIn.Frame();
+			ShowUrls();
+			return true;
+		}
+
+		/// <summary>The end event of the animations now playing on every active component of the type (a clip calls a method by name).</summary>
+		bool AnimationEnd(string _type, string _method)
+		{
+			var targets = StandIn.SceneObjects(false).SelectMany(g => g.GetComponents<MonoBehaviour>()).Where(c => c.GetType().Name == _type).ToList();
+			if (targets.Count == 0) { m_Out.WriteLine("no " + _type); return true; }
+			foreach (var target in targets) StandIn.SendMessage(target, _method);
 			StandIn.Frame();
 			ShowUrls();
 			return true;

@@ -42,10 +42,10 @@ namespace UnityEngine
 	public sealed class ParticleSystem : Component
 	{
 		MinMaxCurve m_Rate;
-		bool m_Playing;
-		public bool isPlaying => m_Playing;
-		public void Play() { m_Playing = true; }
-		public void Stop() { m_Playing = false; }
+		/// <summary>Particles play out at once: there is no renderer here.</summary>
+		public bool isPlaying => false;
+		public void Play() { }
+		public void Stop() { }
 		public EmissionModule emission => new EmissionModule(this);
 
 		public struct EmissionModule

@@ -77,6 +77,9 @@ namespace UnityEngine
 			{
 				var script = ScriptType(path.Substring(path.LastIndexOf('/') + 1));
 				if (script != null) asset = Placeholder(script, true);
+				// a prefab's own settings, where a job needs them: the root script's serialized values as JSON
+				string settings = Path.Combine(Application.dataPath, "Resources", path + ".prefab");
+				if (asset is GameObject prefab && File.Exists(settings)) JsonUtility.FromJsonOverwrite(File.ReadAllText(settings), prefab.GetComponent(script));
 			}
 			if (asset != null) s_Cache[key] = asset;
 			return asset;
