@@ -113,6 +113,8 @@ namespace GameHost
 			if (field == null) { m_Out.WriteLine("no " + _spec + "." + _field); return true; }
 			var widget = field.GetValue(target) as Component;
 			var onChange = (widget as UIInput)?.onChange ?? (widget as UISlider)?.onChange ?? (widget as UIToggle)?.onChange;
+			// a screen that keeps only its input's label: the typed text shows there, as NGUI's UIInput writes it
+			if (onChange == null && widget is UILabel typed) { StandIn.Run(() => typed.text = _value); StandIn.Frame(); return true; }
 			if (onChange == null) { m_Out.WriteLine("no widget " + _spec + "." + _field); return true; }
 			// wired once, as the prefab would have it: NGUI then calls it with current set on each change
 			if (_handler != null && m_Wired.Add((widget, _handler))) onChange.Add(new EventDelegate((MonoBehaviour)target, _handler));

@@ -2543,13 +2543,13 @@ public sealed class DataManager : SingletonObject<DataManager>
                     }
                 }
 
-                // GRADE_P is an upper limit on how many evaluations of the named grade the player
-                // may have. With GRADE_P_NUM 2 and 3 recorded, the row is skipped.
+                // GRADE_P requires at least GRADE_P_NUM evaluations of the named grade. With
+                // GRADE_P_NUM 2 and 1 recorded, the row is skipped.
                 switch (data.GRADE_P.Parse<kENTER_THE_PALACE_GRADE>())
                 {
                     case kENTER_THE_PALACE_GRADE.Good:
                         {
-                            if (data.GRADE_P_NUM < m_UserData.ASSESS_GOOD)
+                            if (m_UserData.ASSESS_GOOD < data.GRADE_P_NUM)
                             {
                                 continue;
                             }
@@ -2557,7 +2557,7 @@ public sealed class DataManager : SingletonObject<DataManager>
                         break;
                     case kENTER_THE_PALACE_GRADE.Normal:
                         {
-                            if (data.GRADE_P_NUM < m_UserData.ASSESS_NORMAL)
+                            if (m_UserData.ASSESS_NORMAL < data.GRADE_P_NUM)
                             {
                                 continue;
                             }
@@ -2565,7 +2565,7 @@ public sealed class DataManager : SingletonObject<DataManager>
                         break;
                     case kENTER_THE_PALACE_GRADE.Bad:
                         {
-                            if (data.GRADE_P_NUM < m_UserData.ASSESS_BAD)
+                            if (m_UserData.ASSESS_BAD < data.GRADE_P_NUM)
                             {
                                 continue;
                             }
@@ -2605,11 +2605,11 @@ public sealed class DataManager : SingletonObject<DataManager>
                 if (!string.IsNullOrEmpty(data.ITEM_LIST))
                 {
                     // Required items are separated by "/", unlike the comma lists elsewhere.
-                    // Missing any one of them returns the first row with CHAR_CODE 1 right away
-                    // and ends the search.
+                    // Missing any one of them skips the row.
                     string[] list = data.ITEM_LIST.Split('/');
                     int listCount = list.Length;
-                    for(int i = 0; i < listCount; i++)
+                    int i = 0;
+                    for(; i < listCount; i++)
                     {
                         int itemCode = int.Parse(list[i]);
                         if(HasItem(itemCode))
@@ -2617,11 +2617,13 @@ public sealed class DataManager : SingletonObject<DataManager>
                             continue;
                         }
 
-                        return m_ListEndingDirectionSeq.Find(delegate (ENDING_DIRECTION_SEQ_DATA foundData) {
-                            return foundData.CHAR_CODE == 1;
-                        });
+                        break;
                     }
-                    
+
+                    if (i < listCount)
+                    {
+                        continue;
+                    }
                 }
 
                 if(bestData != null)

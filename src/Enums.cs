@@ -19,7 +19,7 @@ public enum kLOGIN_TYPE { None = 0, Google = 1, Facebook = 2, Twitter = 3, Guest
 /// <summary>Values are the status item codes.</summary>
 public enum kSTATUS { Intellect = 190001, Charm = 190002, Sociality = 190003, Sensitivity = 190004, Mental = 190005, Sum = 190006, Average = 190007 }
 
-public enum kSTATUS_LIST { Intellect = 1, Charm = 2, Sociality = 3, Sensitivity = 4, Mental = 5, All = 6 }
+public enum kSTATUS_LIST { Intellect = 190001, Charm = 190002, Sociality = 190003, Sensitivity = 190004, Mental = 190005, All = 190006 }
 
 public enum kMAP_TYPE { Map1 = 1, Map2 = 2, Type1 = Map1, Type2 = Map2 }
 

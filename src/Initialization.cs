@@ -72,6 +72,7 @@ public sealed class Initialization : H5Object
 
 		SingletonGameObject<PoolManager>.Instance.Initialization( kTAG.UIRoot.ToString() );
 		SingletonGameObject<PoolManager>.Instance.Create<UIToast>( Constants.kPREFAB_UI_TOAST, 1 );
+		SingletonGameObject<PoolManager>.Instance.Create<H5LogSlot>( Constants.kPREFAB_UI_LOG_SLOT, 1 );
 
 		TwitterKit.Unity.Twitter.Init();
 		SingletonObject<H5Twitter>.Instance.Initialization

@@ -421,10 +421,9 @@ public sealed class ScriptManager : SingletonGameObject<ScriptManager>
 
         m_bGiveUp = false;
         
-        // Clamps a saved index past the end of the script to the last entry; for example, with 40
-        // script lines and a saved INDEX of 55, playback resumes at 39. This bounds the index by
-        // the dialogue count, not the episode count.
-        m_nIndex = m_DicScript.Count <= _data.INDEX ? m_DicScript.Count - 1 : _data.INDEX;
+        // Clamps a saved index past the end of the episode to the last entry; for example, with 40
+        // episode lines and a saved INDEX of 55, playback resumes at 40.
+        m_nIndex = m_DicEpisode.Count < _data.INDEX ? m_DicEpisode.Count : _data.INDEX;
 
         // The indexer throws if the clamped index has no episode entry, so a resume point must
         // land on an existing INDEX key.
@@ -845,8 +844,10 @@ public sealed class ScriptManager : SingletonGameObject<ScriptManager>
                 DisposeUI();
 
                 // After a normal finish, any pending main event plays straight away instead of
-                // returning to the lobby or map.
-                if (!m_bGiveUp && m_EventType != kEVENT_TYPE.Ending && !SingletonObject<DataManager>.Instance.IsBoutique())
+                // returning to the lobby or map, except on a Sunday morning, which starts from the
+                // lobby with the letter.
+                if (!m_bGiveUp && m_EventType != kEVENT_TYPE.Ending && !SingletonObject<DataManager>.Instance.IsBoutique() &&
+                    !(SingletonObject<DataManager>.Instance.Date.IsSunday() && SingletonObject<DataManager>.Instance.Date.TIME == 1))
                 {
                     var directionData = SingletonObject<DataManager>.Instance.GetMainDirectionData();
                     if (directionData != null)
@@ -1066,8 +1067,7 @@ public sealed class ScriptManager : SingletonGameObject<ScriptManager>
             return false;
         }
         
-        // Nothing in this method sets m_bAssessRewardEffect to true, so IsEffectProgress does not
-        // block input while the coroutine runs.
+        m_bAssessRewardEffect = true;
         StartCoroutine(AssessRewardEffect());
 
         return true;
@@ -1308,6 +1308,12 @@ public sealed class ScriptManager : SingletonGameObject<ScriptManager>
             return null;
         }
 
+        // An album replay shows the reward line but is not saved, so nothing is counted.
+        if(m_bEndingReplay)
+        {
+            return data;
+        }
+
         SingletonObject<DataManager>.Instance.AddFollowingRewardQTY(data.ITEM_CODE_1, data.ITEM_QTY_1);
         SingletonObject<DataManager>.Instance.AddFollowingRewardQTY(data.ITEM_CODE_2, data.ITEM_QTY_2);
 
@@ -1394,7 +1400,7 @@ public sealed class ScriptManager : SingletonGameObject<ScriptManager>
 
     public string GetCurrentFileName()
     {
-        return m_CurrentDirectionData.DIRECTION_FILE;
+        return m_CurrentDirectionData?.DIRECTION_FILE;
     }
 
     public kAUTO GetAutoState()

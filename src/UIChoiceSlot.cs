@@ -105,15 +105,13 @@ public sealed class UIChoiceSlot : H5Object
         if (m_Data.PRICE != 0 &&
             SingletonObject<DataManager>.Instance.HasSelect(m_Data.SELECT_CODE) == false)
         {
-            // The cash check runs even when a free ticket will be used, so a player without enough
-            // cash is stopped before the purchase request.
-            if(SingletonObject<DataManager>.Instance.HasMoney(Constants.kITEM_CASH, m_Data.PRICE, true) == false)
+            bool haveTicket = SingletonObject<DataManager>.Instance.HasItem(Constants.kITEM_FREE_CHOICE, 1);
+            if(!haveTicket && SingletonObject<DataManager>.Instance.HasMoney(Constants.kITEM_CASH, m_Data.PRICE, true) == false)
             {
                 return;
             }
 
 
-            bool haveTicket = SingletonObject<DataManager>.Instance.HasItem(Constants.kITEM_FREE_CHOICE, 1);
             //구매처리
             SingletonObject<NetworkManager>.Instance.ReqBuySelect(m_Data, haveTicket, () =>
             {

@@ -244,7 +244,7 @@ public sealed class UIShop : H5Layer
             if (SingletonObject<UtilManager>.Instance.IsValidTime(iData.STDT, lCurrentUTCTime, iData.EDDT) == false)
             { continue; }
 
-            bool bSoldOut = !SingletonObject<DataManager>.Instance.IsValidProduct(iData.CODE, iData.LIMITED_PURCHASE_QTY, iData.DAILY_LIMITED_PURCHASE_QTY);
+            bool bSoldOut = !SingletonObject<DataManager>.Instance.IsValidProduct(SingletonObject<DataManager>.Instance.GetCurrentPlatformPurchaseID(iData), iData.LIMITED_PURCHASE_QTY, iData.DAILY_LIMITED_PURCHASE_QTY);
 
             UIShopSlot eSlot = SingletonGameObject<PoolManager>.Instance.Pop<UIShopSlot>(m_Grid.transform);
             eSlot.UpdateUI(iData, bSoldOut);
@@ -284,7 +284,7 @@ public sealed class UIShop : H5Layer
             if (data.LIMITED_PURCHASE_QTY == 0 && data.DAILY_LIMITED_PURCHASE_QTY == 0)
             { continue; }
 
-            if (SingletonObject<DataManager>.Instance.IsValidProduct(data.CODE, data.LIMITED_PURCHASE_QTY, data.DAILY_LIMITED_PURCHASE_QTY))
+            if (SingletonObject<DataManager>.Instance.IsValidProduct(SingletonObject<DataManager>.Instance.GetCurrentPlatformPurchaseID(data), data.LIMITED_PURCHASE_QTY, data.DAILY_LIMITED_PURCHASE_QTY))
             { continue; }
 
             // 갱신 이전 슬롯들을 비활성시킨다.

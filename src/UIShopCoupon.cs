@@ -36,9 +36,9 @@ public sealed class UIShopCoupon : H5Object
     {//begin of OnBtnSummit
 
         string sCode = m_LabelOfCode.text.Trim();
-        // The code must be non-empty after trimming, no longer than kCOUPON_LENGTH and only
+        // The code must be non-empty after trimming, exactly kCOUPON_LENGTH long and only
         // English letters and digits.
-        if (string.IsNullOrEmpty(sCode) || sCode.Length > Constants.kCOUPON_LENGTH || !sCode.IsEnglishAndNumber())
+        if (string.IsNullOrEmpty(sCode) || sCode.Length != Constants.kCOUPON_LENGTH || !sCode.IsEnglishAndNumber())
         {
             SingletonGameObject<PoolManager>.Instance.Pop<UIToast>().Show(900023);
             return;

@@ -1018,9 +1018,9 @@ public sealed class UITalkBox : H5Layer
                 return m_nTypingPos;
             }
 
-            // Returns the index just after ']', for example '[' at 5 gives 8; MoveToIndex copies
-            // through 8 inclusive, one character past the tag.
-            return ++nCheckPos;
+            // Returns the index of ']', for example '[' at 5 gives 7; MoveToIndex copies through 7
+            // inclusive.
+            return nCheckPos;
         }
         else
         {

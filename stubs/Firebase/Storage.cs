@@ -29,12 +29,12 @@ namespace Firebase.Storage
 			m_Location = _location ?? string.Empty;
 		}
 
-		/// <summary>The file's full path, or null when the location leaves the folder or names no file.</summary>
-		string FindFile()
+		/// <summary>The file's full path, or null when the location leaves the folder or names no file (or folder, an asset bundle).</summary>
+		string FindFile(bool _folder = false)
 		{
 			string root = Path.GetFullPath(Path.Combine(UnityEngine.StandIn.RootPath, "stubs", "Storage"));
 			string file = Path.GetFullPath(Path.Combine(root, m_Location.TrimStart('/')));
-			if (file.StartsWith(root + Path.DirectorySeparatorChar, StringComparison.Ordinal) == false || File.Exists(file) == false)
+			if (file.StartsWith(root + Path.DirectorySeparatorChar, StringComparison.Ordinal) == false || (File.Exists(file) || _folder && Directory.Exists(file)) == false)
 				return null;
 			return file;
 		}
@@ -50,10 +50,10 @@ namespace Firebase.Storage
 			return Task.FromResult(File.ReadAllBytes(file));
 		}
 
-		/// <summary>A file:// address of the file; faulted when it is missing.</summary>
+		/// <summary>A file:// address of the file or asset bundle; faulted when it is missing.</summary>
 		public Task<Uri> GetDownloadUrlAsync()
 		{
-			string file = FindFile();
+			string file = FindFile(true);
 			if (file == null)
 				return Task.FromException<Uri>(new FileNotFoundException("Object does not exist at location: " + m_Location));
 			return Task.FromResult(new Uri(file));

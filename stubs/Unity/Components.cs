@@ -30,8 +30,10 @@ namespace UnityEngine
 
 	public sealed class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
-		public Vector3 size { get; set; }
+		// serialized, so Instantiate copies a prefab's collider box
+		[SerializeField] Vector3 m_Center, m_Size;
+		public Vector3 center { get => m_Center; set => m_Center = value; }
+		public Vector3 size { get => m_Size; set => m_Size = value; }
 	}
 
 	public class Renderer : Component
@@ -76,12 +78,17 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip _clip, float _volume) => PlayOneShot(_clip);
 	}
 
-	/// <summary>There is no Android device: the calls are accepted and nothing happens.</summary>
+	/// <summary>There is no Android device: the calls are accepted and nothing happens, except that the game's activity
+	/// grants a permission asked by a check…Permission method, answering "true" to the AndroidManager object's
+	/// ReceiveCallback as its UnitySendMessage would.</summary>
 	public class AndroidJavaObject : IDisposable
 	{
 		public AndroidJavaObject() { }
 		public AndroidJavaObject(string className, params object[] args) { }
-		public void Call(string methodName, params object[] args) { }
+		public void Call(string methodName, params object[] args)
+		{
+			if (methodName.StartsWith("check") && methodName.EndsWith("Permission")) StandIn.SendMessage("AndroidManager", "ReceiveCallback", "true");
+		}
 		public T Call<T>(string methodName, params object[] args) => default;
 		public T GetStatic<T>(string fieldName) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject() : default;
 		public void Dispose() { }

@@ -1,6 +1,12 @@
 // Stand-in for the Unity engine: assets. Prefabs and scenes are not written: a prefab path loads a
-// blank placeholder built from the script class its last segment names. Textures, clips and the
-// like are blank placeholders; text assets are read from files under Assets/Resources/.
+// blank placeholder built from the script class its last segment names (or its settings file, where
+// the names differ). Textures, clips and the like are blank placeholders; text assets are read from
+// files under Assets/Resources/.
+// A prefab's own settings file (Assets/Resources/<prefab path>.prefab) holds its root script's
+// serialized values as JSON, and under "@objects" the objects of the real prefab a tap needs: each
+// {"path": child names from the root, "a/b" (a field's placeholder child is named after its field;
+// missing ones are made; "" is the root), "position": its local position, "size": its BoxCollider's
+// size, "onClick": the root script's method its UIButton calls}, e.g. the lobby's mail button.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -75,11 +81,16 @@ namespace UnityEngine
 			Object asset = LoadFile(Path.Combine(Application.dataPath, "Resources", path), type);
 			if (asset == null && (type == typeof(Object) || type == typeof(GameObject)))
 			{
-				var script = ScriptType(path.Substring(path.LastIndexOf('/') + 1));
-				if (script != null) asset = Placeholder(script, true);
 				// a prefab's own settings, where a job needs them: the root script's serialized values as JSON
 				string settings = Path.Combine(Application.dataPath, "Resources", path + ".prefab");
-				if (asset is GameObject prefab && File.Exists(settings)) JsonUtility.FromJsonOverwrite(File.ReadAllText(settings), prefab.GetComponent(script));
+				// a prefab named otherwise than its root script names the script there ("m_Script")
+				var script = ScriptType(path.Substring(path.LastIndexOf('/') + 1)) ?? (File.Exists(settings) ? ScriptType(System.Text.Json.JsonDocument.Parse(File.ReadAllText(settings)).RootElement.TryGetProperty("m_Script", out var name) ? name.GetString() : "") : null);
+				if (script != null) asset = Placeholder(script, true);
+				if (asset is GameObject prefab && File.Exists(settings))
+				{
+					JsonUtility.FromJsonOverwrite(File.ReadAllText(settings), prefab.GetComponent(script));
+					PlaceObjects(prefab, (MonoBehaviour)prefab.GetComponent(script), File.ReadAllText(settings));
+				}
 			}
 			if (asset != null) s_Cache[key] = asset;
 			return asset;
@@ -104,6 +115,31 @@ namespace UnityEngine
 				}
 			}
 			return null;
+		}
+
+		/// <summary>The objects a prefab's settings list under "@objects": placed, with a box collider and a button calling the root script.</summary>
+		static void PlaceObjects(GameObject _prefab, MonoBehaviour _script, string _settings)
+		{
+			using var doc = System.Text.Json.JsonDocument.Parse(_settings);
+			if (!doc.RootElement.TryGetProperty("@objects", out var objects)) return;
+			foreach (var o in objects.EnumerateArray())
+			{
+				var t = _prefab.transform;
+				foreach (var name in o.GetProperty("path").GetString().Split('/', StringSplitOptions.RemoveEmptyEntries))
+				{
+					var child = t.Find(name);
+					if (child == null)
+					{
+						child = new GameObject(name, true).transform;
+						child.m_Parent = t;
+						t.m_Children.Add(child);
+					}
+					t = child;
+				}
+				if (o.TryGetProperty("position", out var position)) t.localPosition = JsonUtility.FromJson<Vector3>(position.GetRawText());
+				if (o.TryGetProperty("size", out var size)) (t.GetComponent<BoxCollider>() ?? t.gameObject.AddComponent<BoxCollider>()).size = JsonUtility.FromJson<Vector3>(size.GetRawText());
+				if (o.TryGetProperty("onClick", out var onClick)) (t.GetComponent<UIButton>() ?? t.gameObject.AddComponent<UIButton>()).onClick.Add(new EventDelegate(_script, onClick.GetString()));
+			}
 		}
 
 		static Dictionary<string, int> s_Depths;

@@ -76,19 +76,40 @@ namespace UnityEngine
 		{
 			string dir = Folder(_name, _hash);
 			Directory.CreateDirectory(dir);
-			foreach (var file in Directory.GetFiles(_source, "*", SearchOption.AllDirectories))
+			foreach (var asset in AssetBundle.Assets(_source))
 			{
-				string to = Path.Combine(dir, Path.GetRelativePath(_source, file));
+				string to = Path.Combine(dir, asset.Key);
 				Directory.CreateDirectory(Path.GetDirectoryName(to));
-				File.Copy(file, to, true);
+				File.Copy(asset.Value, to, true);
 			}
 		}
 	}
 
-	/// <summary>A folder of assets; names are paths inside it, matched without regard to case.</summary>
+	/// <summary>
+	/// A folder of assets; names are paths inside it, matched without regard to case. A file named
+	/// "assets" in it lists project folders (one a line) whose files the bundle holds, named from that
+	/// folder on: "Assets/Editor Default Resources/BundleResources/Scripts" gives "Scripts/STRING.json".
+	/// </summary>
 	public class AssetBundle : Object
 	{
 		internal string m_Folder;
+
+		/// <summary>The bundle's assets: name to file.</summary>
+		internal static IEnumerable<KeyValuePair<string, string>> Assets(string _folder)
+		{
+			foreach (var file in Directory.GetFiles(_folder, "*", SearchOption.AllDirectories))
+			{
+				string name = Path.GetRelativePath(_folder, file).Replace('\\', '/');
+				if (name != "assets") { yield return new KeyValuePair<string, string>(name, file); continue; }
+				foreach (var line in File.ReadAllLines(file).Where(l => l.Trim().Length > 0))
+				{
+					string dir = Path.Combine(StandIn.RootPath, line.Trim().TrimEnd('/'));
+					if (!Directory.Exists(dir)) continue;
+					foreach (var f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
+						yield return new KeyValuePair<string, string>(Path.GetRelativePath(Path.GetDirectoryName(dir), f).Replace('\\', '/'), f);
+				}
+			}
+		}
 
 		public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
 		public Object LoadAsset(string name, Type type)
@@ -107,11 +128,8 @@ namespace UnityEngine
 
 		string Find(string _name)
 		{
-			string exact = Path.Combine(m_Folder, _name);
-			if (File.Exists(exact)) return exact;
-			return Directory.GetFiles(m_Folder, "*", SearchOption.AllDirectories)
-				.FirstOrDefault(f => string.Equals(Path.GetRelativePath(m_Folder, f).Replace('\\', '/'), _name, StringComparison.OrdinalIgnoreCase)
-					|| string.Equals(Path.GetFileName(f), _name, StringComparison.OrdinalIgnoreCase));
+			return Assets(m_Folder).Where(a => string.Equals(a.Key, _name, StringComparison.OrdinalIgnoreCase)
+					|| string.Equals(Path.GetFileName(a.Key), _name, StringComparison.OrdinalIgnoreCase)).Select(a => a.Value).FirstOrDefault();
 		}
 
 		public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; }

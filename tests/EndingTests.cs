@@ -1,0 +1,71 @@
+using System;
+using Bratara;
+using Xunit;
+
+namespace GameTests
+{
+	public class EndingTests
+	{
+		/// <summary>A player past the tutorial, with the given fields of the record set, in the lobby.</summary>
+		static GameSession PlayerWith(params (string path, object value)[] _fields)
+		{
+			var game = new GameSession();
+			game.ToLobby();
+			Firebase.Server.Set("USERS/" + game.Uuid + "/TUTORIAL", 4);
+			foreach (var field in _fields) Firebase.Server.Set("USERS/" + game.Uuid + "/" + field.path, field.value);
+			game.Start();
+			game.Run("frames 5", "logo", "frames 60", "back", "tap", "frames 300");
+			return game;
+		}
+
+		static void TapUntil(GameSession _game, Func<bool> _done)
+		{
+			for (int i = 0; i < 30 && !_done(); i++) _game.Run("tap", "frames 30");
+			Assert.True(_done());
+		}
+
+		[Fact]
+		public void TheEndingChoicePlaysBothEndingsAndConfirmStartsRoundTwo()
+		{
+			// Cedric at appeal level 3, Elliot at level 1 (his choice is left out)
+			var game = PlayerWith(("DAYS", 60), ("DAY_OF_TIME", 4), ("ITEM/3", 60), ("STATUS/190001", 30));
+			game.Run("press UILobby OnBtnMap", "frames 60");
+			TapUntil(game, () => game.Screen.Contains("UIChoiceSlot"));
+			game.Run("frames 120", "end UIChoiceSlot EndShowAnimation");
+			Assert.Null(GameHost.Host.Find("UIChoiceSlot#2"));
+			game.Run("press UIChoiceSlot#1 OnBtn", "frames 120");
+
+			TapUntil(game, () => game.Screen.Contains("UIItemObtain"));
+			Assert.Contains("m_LabelOfEndingName \"" + GameSession.Text(1500081) + "\"", game.Screen);
+			Assert.Contains("m_LabelOfItemNotice \"" + GameSession.Text(900063) + "\"", game.Screen);
+
+			game.Run("press UIItemObtain OnBtnConfirmEnding", "frames 60", "back", "tap", "frames 300");
+			Assert.Contains("m_LabelOfDay \"" + (Constants.kENDING_DAY - 1) + "\"", game.Screen);
+			var record = game.User;
+			Assert.Equal(1, (int)record["DAYS"]);
+			Assert.Equal(1, (int)record["DAY_OF_TIME"]);
+			Assert.Equal(1, (int)record["ROUND"]);
+			Assert.Equal(1, (int)record["ENDING"]["8"]);
+			Assert.Equal(0, (int)record["ITEM"]["3"]);
+			Assert.Equal(1, (int)record["ITEM"]["150008"]);
+			Assert.Null(record["STATUS"]);
+			Assert.Null(record["FOLLOWING"]);
+			Assert.Null(record["COMPLETE_EPISODE"]);
+		}
+
+		/// <summary>
+		/// Cedric: level 3 gets the friend ending 8; level 4 with two or more Good grades and no Bad one
+		/// the happy ending 9. Elliot at level 4 without the bookmark 150005 his happy ending asks for
+		/// gets his friend ending 5.
+		/// </summary>
+		[Theory]
+		[InlineData(3, 60, 8)]
+		[InlineData(3, 120, 9)]
+		[InlineData(2, 120, 5)]
+		public void TheBestRowTheAppealLevelAllowsWins(int _char, int _appeal, int _ending)
+		{
+			PlayerWith(("ITEM/" + _char, _appeal), ("STATUS/190001", 60), ("ASSESS_GOOD", 3));
+			Assert.Equal(_ending, DataManager.Instance.GetEndingDirectionData(kENDING_TYPE.CharInherent, _char).INDEX);
+		}
+	}
+}
