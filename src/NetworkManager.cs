@@ -1005,6 +1005,9 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
         _packet.AddValue(path + "/OPEN_DT",      _data.OPEN_DT);
         _packet.AddValue(path + "/OBTAIN_DT",    _data.OBTAIN_DT);
         _packet.AddValue(path + "/ENABLE_DAY",   _data.ENABLE_DAY);
+        _packet.AddValue(path + "/STDT",         _data.STDT);
+        _packet.AddValue(path + "/EDDT",         _data.EDDT);
+        _packet.AddValue(path + "/LIMITED_MIN",  _data.LIMITED_MIN);
 
         if (_data.REWARD == null)
         {
@@ -2124,11 +2127,12 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
                     {
                         SingletonObject<DataManager>.Instance.AddMail(newMailList[newMailIndex]);
                     }
+
+                    SingletonGameObject<GameManager>.Instance.Notify<UITitle>(UITitle.kNOTIFY.GetAllComplete);
                 });
 
                 packet.AddPath(Constants.kROOT_USERS);
                 packet.AddPathForUUID();
-                packet.AddPath("MAIL");
             }
 
             AddMailToPacket(packet, data);

@@ -181,16 +181,16 @@ public sealed class UIItemDetail : H5Layer
 				// show direction 
 				ITEM_ATTRIBUTE_DATA data = DataManager.Instance.GetItemAttributeData(m_nItemCode);
 
+				GameManager.Instance.Push<UIStatusDirection>(Constants.kPREFAB_UI_STATUS_DIRECTION);
+				UIStatusDirection direction = GameManager.Instance.GetObject<UIStatusDirection>();
+				direction.UpdateUI( data);
+
 				// update status value
 				DataManager.Instance.AddStatusValue( 190001, data.USE_ARI_INTELLECT);
 				DataManager.Instance.AddStatusValue( 190002, data.USE_ARI_CHARM);
 				DataManager.Instance.AddStatusValue( 190003, data.USE_ARI_SOCIALITY);
 				DataManager.Instance.AddStatusValue( 190004, data.USE_ARI_SENSITIVITY);
 				DataManager.Instance.AddStatusValue( 190005, data.USE_ARI_MENTAL);
-
-				GameManager.Instance.Push<UIStatusDirection>(Constants.kPREFAB_UI_STATUS_DIRECTION);
-				UIStatusDirection direction = GameManager.Instance.GetObject<UIStatusDirection>();
-				direction.UpdateUI( data);
 
                 // use item
                 DataManager.Instance.UseItem(m_nItemCode, 1);

@@ -254,10 +254,12 @@ public sealed class UIValidClient : H5Layer
         string _path = string.Format("{0}/{1}/", _platform, _bundleVersion);
         CONFIG_DATA _local = SingletonObject<DataManager>.Instance.GetConfigData();
         // When the server bundle version differs from the stored one, the cache for the old
-        // version is cleared before the new storage path is set.
+        // version is cleared and the new version stored (saved with the config at sign-in) before
+        // the new storage path is set.
         if (_local.BUNDLE_VERSION != _bundleVersion)
         {
             SingletonGameObject<H5BundleManager>.Instance.ClearCache(_local.BUNDLE_VERSION);
+            _local.BUNDLE_VERSION = _bundleVersion;
         }
         SingletonGameObject<H5BundleManager>.Instance.InitFirebaseStoragePath(Constants.kROOT_FIRESTORE, _path, _bundleVersion);
 

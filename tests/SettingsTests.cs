@@ -64,9 +64,11 @@ namespace GameTests
 			game.ToLobby();
 			// a new day's attendance is written on entering the lobby
 			Firebase.Server.Set("USERS/" + game.Uuid + "/ATTENDANCE_DT", 0);
-			string before = game.User.ToJsonString();
 			game.Start();
 			game.Run("frames 5", "logo", "frames 60", "back");
+			// the record but DT, the server's stamp of each sign-in
+			System.Func<string> record = () => { var user = game.User.AsObject(); user.Remove("DT"); return user.ToJsonString(); };
+			string before = record();
 			Firebase.Server.RefuseWrites = true;
 			try
 			{
@@ -78,7 +80,7 @@ namespace GameTests
 
 			Assert.NotNull(GameSession.Layer<UITitle>());
 			Assert.Null(GameSession.Layer<UILobby>());
-			Assert.Equal(before, game.User.ToJsonString());
+			Assert.Equal(before, record());
 			game.Run("back", "tap", "frames 300");
 			Assert.NotNull(GameSession.Layer<UILobby>());
 		}

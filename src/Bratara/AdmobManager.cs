@@ -27,7 +27,6 @@ namespace Bratara
         private Dictionary<Enum, BannerView>			m_DicOfBanner			= new Dictionary<Enum, BannerView>();
         private Dictionary<Enum, InterstitialAd>		m_DicOfInterstitial		= new Dictionary<Enum, InterstitialAd>();
 		private Dictionary<Enum, RewardBasedVideoAd>	m_DicOfReward			= new Dictionary<Enum, RewardBasedVideoAd>();
-		private Dictionary<Enum, Action>				m_DicOfRewardCallback	= new Dictionary<Enum, Action>();
 
 		public void Initialization(string _appId)
         {
@@ -193,14 +192,10 @@ namespace Bratara
 			{
 				if (view.IsLoaded() == true )
 				{
-					// 콜백을 등록하지 않은 상태인 경우 등록하니다. - 한번만 등록하니다...
-					if (m_DicOfRewardCallback.ContainsKey(_unitName) == false)
-					{
-						// Only the first callback given for a key is bound; callbacks passed on
-						// later calls for that key are not invoked.
-						view.OnAdRewarded += (object sender, Reward args) => { _callback(); };
-						m_DicOfRewardCallback.Add(_unitName, _callback);
-					}
+					// 모든 키가 한 인스턴스를 쓰므로, 이번에 보여 주는 광고의 콜백만 등록하고 보상 후 해제합니다.
+					EventHandler<Reward> rewarded = null;
+					rewarded = (object sender, Reward args) => { view.OnAdRewarded -= rewarded; _callback(); };
+					view.OnAdRewarded += rewarded;
 					view.Show();
 					return true;
 				}

@@ -231,13 +231,9 @@ namespace Bratara
 		/// </summary>
 		public void ReqBundleDownload(Enum _enum, Action _callback)
 		{
-			int nCount = m_ListOfDownloadData.Count;
-			if(nCount == 0)
-				return;
-
 			// Matches the lowercased enum name, since bundle names are compared against the
-			// lowercased form here. If no bundle matches, the callback still runs so the caller
-			// can continue.
+			// lowercased form here. If no bundle matches (none may be left), the callback still
+			// runs so the caller can continue.
 			var foundData	= m_ListOfDownloadData.Find((LOCAL_BUNDLE_DATA _data)=> string.Equals(_data.NAME, _enum.ToString().ToLower()));
 			if(null == foundData)
 			{

@@ -121,7 +121,11 @@ namespace Firebase
 				// A missing record, or one dropped to "" by the game, starts over as a new player.
 				if ((Find(path) is Dictionary<string, object>) == false)
 					Apply(new List<KeyValuePair<string[], object>> { new KeyValuePair<string[], object>(path, NewUser()) });
-				return Render(Find(path));
+				// DT is the last sign-in: the answer carries the previous one (the game copies server mail
+				// and shows loudspeaker messages newer than it), and this sign-in is stamped for the next.
+				string record = Render(Find(path));
+				Apply(new List<KeyValuePair<string[], object>> { new KeyValuePair<string[], object>(new[] { "USERS", _uuid, "DT" }, NowMs()) });
+				return record;
 			}
 		}
 

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -50,7 +51,14 @@ namespace UnityEngine
 		public static void Seconds(float _seconds) => Frames((int)Math.Ceiling(_seconds / Time.deltaTime));
 
 		/// <summary>A finger down and up on empty screen, seen by the next frame.</summary>
-		public static void Tap() { Input.s_Down = Input.s_Up = true; }
+		public static void Tap()
+		{
+			// the first of a few spots (the middle, then near the corners) where no collider takes the touch
+			Input.s_Position = new[] { (0.5f, 0.5f), (0.1f, 0.3f), (0.9f, 0.3f), (0.1f, 0.7f), (0.9f, 0.7f), (0.5f, 0.1f) }
+				.Select(p => new Vector3(Screen.width * p.Item1, Screen.height * p.Item2))
+				.FirstOrDefault(p => !Physics.Raycast(new Camera().ScreenPointToRay(p), out _, 100f, ~0), Input.s_Position);
+			Input.s_Down = Input.s_Up = true;
+		}
 		/// <summary>A key press (the back key is Escape), seen by the next frame.</summary>
 		public static void Key(KeyCode _key) { Input.s_Keys.Add(_key); }
 
@@ -149,7 +157,8 @@ namespace UnityEngine
 	{
 		internal static bool s_Down, s_Up;
 		internal static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
-		public static Vector3 mousePosition => new Vector3(Screen.width / 2f, Screen.height / 2f);
+		internal static Vector3 s_Position = new Vector3(Screen.width / 2f, Screen.height / 2f);
+		public static Vector3 mousePosition => s_Position;
 		public static bool GetMouseButtonDown(int button) => button == 0 && s_Down;
 		public static bool GetMouseButtonUp(int button) => button == 0 && s_Up;
 		public static bool GetMouseButton(int button) => button == 0 && s_Down;

@@ -120,7 +120,8 @@ namespace UnityEngine
 				return file == null ? null : new AssetBundleManifest(JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file))) { name = name };
 			}
 			string path = Find(name);
-			if (path == null && !typeof(Texture).IsAssignableFrom(type) && type != typeof(AudioClip)) return null;
+			// art the data set leaves out (a texture, clip or atlas) comes back blank, as in editor mode
+			if (path == null && !typeof(Texture).IsAssignableFrom(type) && type != typeof(AudioClip) && !typeof(Component).IsAssignableFrom(type)) return null;
 			path = path ?? Path.Combine(m_Folder, name);
 			string ext = Path.GetExtension(path);
 			return Resources.LoadFile(ext.Length > 0 ? path.Substring(0, path.Length - ext.Length) : path, type) ?? Resources.LoadFile(path, type);

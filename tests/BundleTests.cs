@@ -1,0 +1,51 @@
+using System.IO;
+using System.Linq;
+using Bratara;
+using UnityEngine;
+using Xunit;
+
+namespace GameTests
+{
+	public class BundleTests
+	{
+		[Fact]
+		public void FirstStartAsksTheRealSizeDownloadsAndLoadsASecondStartAsksNothing()
+		{
+			var game = new GameSession(true);
+			game.Run("frames 5", "logo", "frames 30");
+			string bundleData = Path.Combine(StandIn.RootPath, "Assets", "Editor Default Resources", "BundleResources");
+			double size = Directory.GetFiles(bundleData, "*", SearchOption.AllDirectories).Sum(f => new FileInfo(f).Length) / (1024.0 * 1024.0);
+			// BundleData.json holds the sizes as of the last bundle build (stubs/Storage/build-bundles)
+			Assert.Contains(string.Format(GameSession.Text(900007), size.ToString("f2")), game.Screen);
+
+			game.Run("press UIPopup OnBtnConfirm");
+			Assert.Contains(string.Format(GameSession.Text(900034), 100), game.Screen);
+			game.Run("frames 120", "press UITitle OnBtnSignInGuest", "press UIPopup OnBtnConfirm", "frames 60", "back", "tap", "frames 300");
+			Assert.Contains("m_LabelOfCash \"30\"", game.Screen);
+			// the support mail tells the bundle version loaded
+			game.Run("press UIAsset OnBtnConfig", "press UIConfig OnBtnMail");
+			Assert.EndsWith(System.Uri.EscapeDataString("BUNDLE : 1"), StandIn.OpenedUrls[0]);
+
+			game.Start(true);
+			game.Run("frames 5", "logo", "frames 60");
+			Assert.Null(GameSession.Layer<UIValidClient>());
+			Assert.NotNull(GameSession.Layer<UINotice>());
+			Assert.NotNull(ResourceManager.Instance.LoadBundleResource<TextAsset>(kBUNDLE.Scripts, "Scripts/PRODUCT.json"));
+		}
+
+		[Fact]
+		public void ReviewBuildLoadsTheShippedBundlesWithPartOfThemEvictedFromTheCache()
+		{
+			var game = new GameSession(true);
+			Firebase.Server.Set("SERVER_DATA/PLATFORM_DATA/ANDROID/REVIEW_VERSION", Constants.kVERSION_CODE);
+			// the title loads five of the bundles, the prologue the rest
+			game.Run("frames 5", "logo", "frames 100", "press UITitle OnBtnSignInGuest", "press UIPopup OnBtnConfirm", "frames 60", "tap", "frames 300");
+			Assert.NotNull(GameSession.Layer<UILobby>());
+
+			game.Start(true);
+			Directory.Delete(Path.Combine(game.PersistentPath, "Caching", "scripts"), true);
+			game.Run("frames 5", "logo", "frames 100");
+			Assert.Null(GameSession.Layer<UIValidClient>());
+		}
+	}
+}
