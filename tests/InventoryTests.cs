@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using Bratara;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;

@@ -64,15 +64,15 @@ namespace GameTests
 		public void ClaimedMailAddsItsRubiesAndOnlyThenCanBeDeleted()
 		{
 			var game = PlayerInLobby();
-			int rubies = (int)game.User["ITEM"]["110002"];
+			int rubies = (int)game.User["ITEM"]["110002"], reward = DataManager.Instance.GetIValue(Constants.kIVALUE_ATTENDANCE_REWARD_QTY);
 			Assert.True(MailAlarm);
 
 			game.Run("press UILobby OnBtnMail", "frames 10", "press UIMailSlot OnBtnShow", "press UIMailPopup OnBtnDelete", "frames 10");
 			Assert.Single(MailRewards(game, kMAIL_TYPE.Attendance));
 
 			game.Run("press UIMailPopup OnBtnConfirm", "frames 10");
-			Assert.Equal(rubies + 10, (int)game.User["ITEM"]["110002"]);
-			Assert.Contains("m_LabelOfCash \"" + (rubies + 10) + "\"", game.Screen);
+			Assert.Equal(rubies + reward, (int)game.User["ITEM"]["110002"]);
+			Assert.Contains("m_LabelOfCash \"" + (rubies + reward) + "\"", game.Screen);
 
 			game.Run("press UIMailPopup OnBtnDelete", "frames 10");
 			Assert.False(MailAlarm);
@@ -83,7 +83,7 @@ namespace GameTests
 		[Fact]
 		public void NewMailReloadsTheListAndAFullInventoryRefusesIt()
 		{
-			// ten sweets fill the ten slots of the first inventory step
+			// ten bonus items (121xxx) fill the ten slots of the first inventory step
 			var game = PlayerInLobby(("ITEM/121002", 10));
 			string id = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds().ToString();
 			Firebase.Server.Set("USERS/" + game.Uuid + "/MAIL/" + id, new Dictionary<string, object> {
