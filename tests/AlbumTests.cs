@@ -8,14 +8,7 @@ namespace GameTests
 		/// <summary>A player past the tutorial who reached ending 1 (Arieta's, illustration 1) and holds its keepsake 150001.</summary>
 		static GameSession PlayerWithEndingOne()
 		{
-			var game = new GameSession();
-			game.ToLobby();
-			Firebase.Server.Set("USERS/" + game.Uuid + "/TUTORIAL", 4);
-			Firebase.Server.Set("USERS/" + game.Uuid + "/ENDING/1", 1);
-			Firebase.Server.Set("USERS/" + game.Uuid + "/ITEM/150001", 1);
-			game.Start();
-			game.Run("frames 5", "logo", "frames 60", "back", "tap", "frames 300");
-			return game;
+			return GameSession.InLobby(("ENDING/1", 1), ("ITEM/150001", 1));
 		}
 
 		[Fact]

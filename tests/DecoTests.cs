@@ -6,16 +6,10 @@ namespace GameTests
 {
 	public class DecoTests
 	{
-		static readonly string[] kBOOT = { "frames 5", "logo", "frames 60", "back", "tap", "frames 300" };
-
 		[Fact]
 		public void BoughtWallpaperAppliedShowsInTheLobbyAndStaysAfterARestart()
 		{
-			var game = new GameSession();
-			game.ToLobby();
-			Firebase.Server.Set("USERS/" + game.Uuid + "/TUTORIAL", 4);
-			game.Start();
-			game.Run(kBOOT);
+			var game = GameSession.InLobby();
 
 			// 장미 벽지 (124101), 20 rubies of 30: a tap on the slot buys it, the next one applies it
 			game.Run("press UILobby OnBtnDecoInventory");
@@ -31,7 +25,7 @@ namespace GameTests
 			Assert.Contains("m_TextureOfWallPaper [texture ITEM_124101]", game.Screen);
 
 			game.Start();
-			game.Run(kBOOT);
+			game.Run(GameSession.kRETURN);
 			Assert.Contains("m_TextureOfWallPaper [texture ITEM_124101]", game.Screen);
 		}
 	}

@@ -6,18 +6,6 @@ namespace GameTests
 {
 	public class EndingTests
 	{
-		/// <summary>A player past the tutorial, with the given fields of the record set, in the lobby.</summary>
-		static GameSession PlayerWith(params (string path, object value)[] _fields)
-		{
-			var game = new GameSession();
-			game.ToLobby();
-			Firebase.Server.Set("USERS/" + game.Uuid + "/TUTORIAL", 4);
-			foreach (var field in _fields) Firebase.Server.Set("USERS/" + game.Uuid + "/" + field.path, field.value);
-			game.Start();
-			game.Run("frames 5", "logo", "frames 60", "back", "tap", "frames 300");
-			return game;
-		}
-
 		static void TapUntil(GameSession _game, Func<bool> _done)
 		{
 			for (int i = 0; i < 30 && !_done(); i++) _game.Run("tap", "frames 30");
@@ -28,7 +16,7 @@ namespace GameTests
 		public void TheEndingChoicePlaysBothEndingsAndConfirmStartsRoundTwo()
 		{
 			// Cedric at appeal level 3, Elliot at level 1 (his choice is left out)
-			var game = PlayerWith(("DAYS", 60), ("DAY_OF_TIME", 4), ("ITEM/3", 60), ("STATUS/190001", 30));
+			var game = GameSession.InLobby(("DAYS", 60), ("DAY_OF_TIME", 4), ("ITEM/3", 60), ("STATUS/190001", 30));
 			game.Run("press UILobby OnBtnMap", "frames 60");
 			TapUntil(game, () => game.Screen.Contains("UIChoiceSlot"));
 			game.Run("frames 120", "end UIChoiceSlot EndShowAnimation");
@@ -64,7 +52,7 @@ namespace GameTests
 		[InlineData(2, 120, 5)]
 		public void TheBestRowTheAppealLevelAllowsWins(int _char, int _appeal, int _ending)
 		{
-			PlayerWith(("ITEM/" + _char, _appeal), ("STATUS/190001", 60), ("ASSESS_GOOD", 3));
+			GameSession.InLobby(("ITEM/" + _char, _appeal), ("STATUS/190001", 60), ("ASSESS_GOOD", 3));
 			Assert.Equal(_ending, DataManager.Instance.GetEndingDirectionData(kENDING_TYPE.CharInherent, _char).INDEX);
 		}
 	}

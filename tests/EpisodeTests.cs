@@ -8,18 +8,6 @@ namespace GameTests
 {
 	public class EpisodeTests
 	{
-		/// <summary>A new player past the tutorial, with these record fields set, restarted to the lobby.</summary>
-		static GameSession Player(params (string path, object value)[] _fields)
-		{
-			var game = new GameSession();
-			game.ToLobby();
-			Firebase.Server.Set("USERS/" + game.Uuid + "/TUTORIAL", 4);
-			foreach (var (path, value) in _fields) Firebase.Server.Set("USERS/" + game.Uuid + "/" + path, value);
-			game.Start();
-			game.Run("frames 5", "logo", "frames 60", "back", "tap", "frames 300");
-			return game;
-		}
-
 		static string Talk(GameSession _game) => Regex.Match(_game.Screen, "m_LabelTalk \"(.*)\"").Groups[1].Value;
 
 		static string Header(GameSession _game, string _field) => Regex.Match(_game.Screen, _field + " \"(.*)\"").Groups[1].Value;
@@ -35,7 +23,7 @@ namespace GameTests
 		[Fact]
 		public void FirstMainEventPlaysThroughAChoiceAndTheRecordMovesOn()
 		{
-			var game = Player();
+			var game = GameSession.InLobby();
 			ToFirstChoice(game);
 			Assert.Equal(4, ScriptManager.Instance.GetCurrentIndex());
 
@@ -58,7 +46,7 @@ namespace GameTests
 			Assert.NotNull(GameSession.Layer<UIMap>());
 
 			game.Start();
-			game.Run("frames 5", "logo", "frames 60", "back", "tap", "frames 300");
+			game.Run(GameSession.kRETURN);
 			Assert.Equal(GameSession.Text(940002), Header(game, "m_LabelOfDayOfTime"));
 		}
 
@@ -73,8 +61,8 @@ namespace GameTests
 		public void LinesAreSkippedByTheirConditions(bool _meets, int[] _shown)
 		{
 			var game = _meets
-				? Player(("DAY_OF_TIME", 4), ("STATUS/190002", 30), ("MY_CLOTHES_DATA/TOP", 125202), ("ITEM/125202", 1), ("ITEM/121005", 1), ("ITEM/2", 20), ("ITEM/121003", 1))
-				: Player(("DAY_OF_TIME", 4), ("STATUS/190001", 30));
+				? GameSession.InLobby(("DAY_OF_TIME", 4), ("STATUS/190002", 30), ("MY_CLOTHES_DATA/TOP", 125202), ("ITEM/125202", 1), ("ITEM/121005", 1), ("ITEM/2", 20), ("ITEM/121003", 1))
+				: GameSession.InLobby(("DAY_OF_TIME", 4), ("STATUS/190001", 30));
 
 			game.Run("press UILobby OnBtnMap", "frames 150");
 			var shown = new List<int>();
@@ -98,7 +86,7 @@ namespace GameTests
 		[InlineData(1)]
 		public void PaidChoiceWithoutRubiesAsksForTheShopUnlessAFreeTicketPays(int _tickets)
 		{
-			var game = Player(("ITEM/110002", 3), ("ITEM/810024", _tickets));
+			var game = GameSession.InLobby(("ITEM/110002", 3), ("ITEM/810024", _tickets));
 			ToFirstChoice(game);
 
 			// the third button costs 5 rubies
@@ -125,7 +113,7 @@ namespace GameTests
 		public void GoodNightWithoutAMainEventEndsTheDay()
 		{
 			// day 2 (Tuesday) has no night event
-			var game = Player(("DAYS", 2), ("DAY_OF_TIME", 4));
+			var game = GameSession.InLobby(("DAYS", 2), ("DAY_OF_TIME", 4));
 			game.Run("press UILobby OnBtnMap", "frames 60");
 			Assert.Contains(GameSession.Text(9007), game.Screen);
 

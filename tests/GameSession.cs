@@ -57,6 +57,28 @@ namespace GameTests
 		/// <summary>The player's record on the server.</summary>
 		public JsonNode User => JsonNode.Parse(Firebase.Server.GetJson("USERS/" + Uuid));
 
+		/// <summary>A returning player's start: the logo, the notice closed, a tap on the title.</summary>
+		public static readonly string[] kRETURN = { "frames 5", "logo", "frames 60", "back", "tap", "frames 300" };
+
+		/// <summary>A player past the tutorial, with these fields of the server record set, started again (before the logo).</summary>
+		public static GameSession PastTutorial(params (string path, object value)[] _fields)
+		{
+			var game = new GameSession();
+			game.ToLobby();
+			Firebase.Server.Set("USERS/" + game.Uuid + "/TUTORIAL", 4);
+			foreach (var (path, value) in _fields) Firebase.Server.Set("USERS/" + game.Uuid + "/" + path, value);
+			game.Start();
+			return game;
+		}
+
+		/// <summary>The same player back in the lobby.</summary>
+		public static GameSession InLobby(params (string path, object value)[] _fields)
+		{
+			var game = PastTutorial(_fields);
+			game.Run(kRETURN);
+			return game;
+		}
+
 		/// <summary>A new player: the logo, a guest sign-in, the notice closed, a tap on the title.</summary>
 		public void ToLobby()
 		{

@@ -7,19 +7,6 @@ namespace GameTests
 {
 	public class InventoryTests
 	{
-		static readonly string[] kBOOT = { "frames 5", "logo", "frames 60", "back", "tap", "frames 300" };
-
-		/// <summary>A player past the tutorial with these values in the server record, restarted (not yet booted).</summary>
-		static GameSession PlayerWith(params (string Path, int Value)[] _record)
-		{
-			var game = new GameSession();
-			game.ToLobby();
-			Firebase.Server.Set("USERS/" + game.Uuid + "/TUTORIAL", 4);
-			foreach (var (path, value) in _record) Firebase.Server.Set("USERS/" + game.Uuid + "/" + path, value);
-			game.Start();
-			return game;
-		}
-
 		/// <summary>The host's "TYPE#n" for the active slot holding the item, counted as the host counts.</summary>
 		static string Slot(int _itemCode)
 		{
@@ -32,8 +19,8 @@ namespace GameTests
 		[Fact]
 		public void StatusItemRaisesItsStatUpToTheMaximumAndShowsTheChange()
 		{
-			var game = PlayerWith(("ITEM/120001", 2), ("STATUS/190004", 98));
-			game.Run(kBOOT);
+			var game = GameSession.PastTutorial(("ITEM/120001", 2), ("STATUS/190004", 98));
+			game.Run(GameSession.kRETURN);
 			game.Run("press UILobby OnBtnInventory", "frames 10");
 			Assert.Contains("m_LabelOfTitle \"" + string.Format(GameSession.Text(800110), 2, 10) + "\"", game.Screen);
 
@@ -49,7 +36,7 @@ namespace GameTests
 			Assert.Equal(1, (int)game.User["ITEM"]["120001"]);
 
 			game.Start();
-			game.Run(kBOOT);
+			game.Run(GameSession.kRETURN);
 			game.Run("press UILobby OnBtnStatus", "frames 5");
 			Assert.Contains("m_LabelOfStatus \"" + GameSession.Text(190004) + "\\n100\"", game.Screen);
 		}
@@ -58,8 +45,8 @@ namespace GameTests
 		public void RandomBoxDrawGoesByMailWhenTheBagIsFullAndIntoTheBagWhenThereIsRoom()
 		{
 			// ten slots full: box 134503 (every draw takes a slot), box 134001 and eight items
-			var game = PlayerWith(("ITEM/134503", 1), ("ITEM/134001", 1), ("ITEM/120003", 8));
-			game.Run(kBOOT);
+			var game = GameSession.PastTutorial(("ITEM/134503", 1), ("ITEM/134001", 1), ("ITEM/120003", 8));
+			game.Run(GameSession.kRETURN);
 			game.Run("press UILobby OnBtnInventory", "frames 10");
 
 			game.Run("press " + Slot(134503) + " OnBtn", "press UIItemDetail OnBtnUse", "frames 5");
@@ -82,9 +69,9 @@ namespace GameTests
 		[Fact]
 		public void BagExtendsStepByStepForRubiesWhileAnAdWithoutFillGivesNothing()
 		{
-			var game = PlayerWith(("ITEM/110002", 50));
+			var game = GameSession.PastTutorial(("ITEM/110002", 50));
 			RewardBasedVideoAd.NoFill = true;
-			game.Run(kBOOT);
+			game.Run(GameSession.kRETURN);
 			game.Run("press UILobby OnBtnInventory", "frames 10");
 
 			// step 1 (ADS 1, 20 rubies): no ad to show, then the ruby button
@@ -110,8 +97,8 @@ namespace GameTests
 		[InlineData(120003, 11)]	// neither: NORMAL_VALUE 1
 		public void GiftChangesTheAppealByTheItemsValueOnceADay(int _item, int _appeal)
 		{
-			var game = PlayerWith(("ITEM/3", 10), ("ITEM/" + _item, 2));
-			game.Run(kBOOT);
+			var game = GameSession.PastTutorial(("ITEM/3", 10), ("ITEM/" + _item, 2));
+			game.Run(GameSession.kRETURN);
 			game.Run("press UILobby OnBtnInventory", "frames 10", "press UIItemDetail OnBtnSendGift", "press UIAlbumCharacterSlot OnBtn", "frames 10");
 
 			var user = game.User;

@@ -15,21 +15,10 @@ namespace GameTests
 
 		public void Dispose() { Firebase.Server.ClockOffset = TimeSpan.Zero; }
 
-		/// <summary>A player past the tutorial, in the lobby (the second sign-in of the day).</summary>
-		static GameSession PlayerInLobby(params (string path, object value)[] _fields)
-		{
-			var game = new GameSession();
-			game.ToLobby();
-			Firebase.Server.Set("USERS/" + game.Uuid + "/TUTORIAL", 4);
-			foreach (var (path, value) in _fields) Firebase.Server.Set("USERS/" + game.Uuid + "/" + path, value);
-			Restart(game);
-			return game;
-		}
-
 		static void Restart(GameSession _game)
 		{
 			_game.Start();
-			_game.Run("frames 5", "logo", "frames 60", "back", "tap", "frames 300");
+			_game.Run(GameSession.kRETURN);
 		}
 
 		/// <summary>The rewards of the player's mails of a type, oldest first, as "codexqty" lists, one per mail.</summary>
@@ -46,7 +35,7 @@ namespace GameTests
 		[Fact]
 		public void AttendanceMailComesOnceADayAndDoubleWithTheAttendanceItem()
 		{
-			var game = PlayerInLobby();
+			var game = GameSession.InLobby();
 			string reward = "110002x" + DataManager.Instance.GetIValue(Constants.kIVALUE_ATTENDANCE_REWARD_QTY);
 			Assert.Equal(new[] { reward }, MailRewards(game, kMAIL_TYPE.Attendance));
 			Assert.DoesNotContain(GameSession.Text(900003), game.Screen);
@@ -63,7 +52,7 @@ namespace GameTests
 		[Fact]
 		public void ClaimedMailAddsItsRubiesAndOnlyThenCanBeDeleted()
 		{
-			var game = PlayerInLobby();
+			var game = GameSession.InLobby();
 			int rubies = (int)game.User["ITEM"]["110002"], reward = DataManager.Instance.GetIValue(Constants.kIVALUE_ATTENDANCE_REWARD_QTY);
 			Assert.True(MailAlarm);
 
@@ -84,7 +73,7 @@ namespace GameTests
 		public void NewMailReloadsTheListAndAFullInventoryRefusesIt()
 		{
 			// ten bonus items (121xxx) fill the ten slots of the first inventory step
-			var game = PlayerInLobby(("ITEM/121002", 10));
+			var game = GameSession.InLobby(("ITEM/121002", 10));
 			string id = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds().ToString();
 			Firebase.Server.Set("USERS/" + game.Uuid + "/MAIL/" + id, new Dictionary<string, object> {
 				{ "MAIL_ID", id }, { "TYPE", 0 }, { "TITLE", "도서관 선물" }, { "MESSAGE", "책 한 권을 보냅니다." }, { "OBTAIN_DT", 0 },
@@ -103,7 +92,7 @@ namespace GameTests
 		{
 			var posted = DateTimeOffset.FromUnixTimeMilliseconds(kPOSTED);
 			Firebase.Server.ClockOffset = posted.AddDays(-2) - DateTimeOffset.UtcNow;
-			var game = PlayerInLobby();
+			var game = GameSession.InLobby();
 			int rubies = (int)game.User["ITEM"]["110002"];
 
 			Firebase.Server.ClockOffset = posted.AddDays(1) - DateTimeOffset.UtcNow;
@@ -130,7 +119,7 @@ namespace GameTests
 		[Fact]
 		public void LoudSpeakerScrollsOnlyMessagesNewerThanTheSignIn()
 		{
-			var game = PlayerInLobby();
+			var game = GameSession.InLobby();
 			long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			Firebase.Server.Set("LOUD_SPEAKER", new Dictionary<string, object> { { "DT", now - 86400000L }, { "NICK", "운영자" }, { "MESSAGE", "어제의 소식" }, { "USE_BBCODE", 0 } });
 			game.Run("frames 2");

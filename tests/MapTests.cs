@@ -8,13 +8,7 @@ namespace GameTests
 		[Fact]
 		public void AnOpenPlacePlaysItsTalkAndTheMapComesBackInTheAfternoon()
 		{
-			var game = new GameSession();
-			game.ToLobby();
-			string user = "USERS/" + game.Uuid + "/";
-			Firebase.Server.Set(user + "TUTORIAL", 4);
-			Firebase.Server.Set(user + "DAY_OF_TIME", 2);
-			game.Start();
-			game.Run("frames 5", "logo", "frames 60", "back", "tap", "frames 300");
+			var game = GameSession.InLobby(("DAY_OF_TIME", 2));
 
 			game.Run("press UILobby OnBtnMap", "frames 120", "press UIMap OnBtnAcademy", "frames 10");
 			Assert.Contains("m_Label \"" + GameSession.Text(700201) + "\"", game.Screen);

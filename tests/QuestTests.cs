@@ -11,15 +11,9 @@ namespace GameTests
 		/// <summary>A player past the tutorial, in the lobby; with a start time, quest 1 (reward group 134501) runs since that many seconds.</summary>
 		static GameSession PlayerInLobby(int _startedSecondsAgo = -1)
 		{
-			var game = new GameSession();
-			game.ToLobby();
-			Firebase.Server.Set("USERS/" + game.Uuid + "/TUTORIAL", 4);
-			if (_startedSecondsAgo >= 0)
-				Firebase.Server.Set("USERS/" + game.Uuid + "/QUEST", new Dictionary<string, object> {
-					{ "QUEST_INDEX", 1 }, { "STDT", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - _startedSecondsAgo * 1000L }, { "AD_COUNT", 0 }, { "AD_VIEW_DT", 0 }, { "USE_RUBY", 0 } });
-			game.Start();
-			game.Run("frames 5", "logo", "frames 60", "back", "tap", "frames 300");
-			return game;
+			if (_startedSecondsAgo < 0) return GameSession.InLobby();
+			return GameSession.InLobby(("QUEST", new Dictionary<string, object> {
+				{ "QUEST_INDEX", 1 }, { "STDT", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - _startedSecondsAgo * 1000L }, { "AD_COUNT", 0 }, { "AD_VIEW_DT", 0 }, { "USE_RUBY", 0 } }));
 		}
 
 		// 3600 s runs, priced 5 rubies a whole 600 s block left, at least one block

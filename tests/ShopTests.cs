@@ -8,17 +8,6 @@ namespace GameTests
 {
 	public class ShopTests
 	{
-		/// <summary>A player past the tutorial, in the lobby.</summary>
-		static GameSession PlayerInLobby()
-		{
-			var game = new GameSession();
-			game.ToLobby();
-			Firebase.Server.Set("USERS/" + game.Uuid + "/TUTORIAL", 4);
-			game.Start();
-			game.Run("frames 5", "logo", "frames 60", "back", "tap", "frames 300");
-			return game;
-		}
-
 		/// <summary>The rewards of the player's mails of a type, oldest first, as "codexqty" lists, one per mail.</summary>
 		static string[] MailRewards(GameSession _game, kMAIL_TYPE _type) => _game.User["MAIL"].AsObject()
 			.Where(mail => (int)mail.Value["TYPE"] == (int)_type).OrderBy(mail => mail.Key, System.StringComparer.Ordinal)
@@ -27,7 +16,7 @@ namespace GameTests
 		[Fact]
 		public void ItemBoughtWithRubiesCostsItsPriceAndArrivesByMail()
 		{
-			var game = PlayerInLobby();
+			var game = GameSession.InLobby();
 			int rubies = (int)game.User["ITEM"]["110002"];
 
 			// Item tab, first slot: 810201, five hints (810025) for 10 rubies
@@ -41,7 +30,7 @@ namespace GameTests
 		[Fact]
 		public void StorePurchaseGrantsOnlyWhenPaidAndIsRecorded()
 		{
-			var game = PlayerInLobby();
+			var game = GameSession.InLobby();
 
 			// Cash tab, first slot: 810101 (store id 20101), 50 rubies
 			game.Run("press UIAsset OnBtnBuyCash", "press UIShopTab#2 OnBtn", "press UIShopSlot#1 OnBtnPurchase", "frames 30");
@@ -58,7 +47,7 @@ namespace GameTests
 		[Fact]
 		public void LimitedStoreProductSellsOutAfterItsPurchase()
 		{
-			var game = PlayerInLobby();
+			var game = GameSession.InLobby();
 			StandInStore.Pays = true;
 
 			// Package tab, first slot: 810109 (store id 20109), limited to one
@@ -73,7 +62,7 @@ namespace GameTests
 		[Fact]
 		public void CouponIsRefusedWhenMalformedUnknownOutOfDateUsedOrTaken()
 		{
-			var game = PlayerInLobby();
+			var game = GameSession.InLobby();
 			Firebase.Server.Set("COUPON/SOLO/SOLO2NDCODE8/UUID", "another-player");
 			game.Run("press UIAsset OnBtnBuyCash", "press UIShopTab#5 OnBtn");
 

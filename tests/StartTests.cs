@@ -28,7 +28,7 @@ namespace GameTests
 			string uuid = game.Uuid;
 
 			game.Start();
-			game.Run("frames 5", "logo", "frames 60", "back", "tap", "frames 300");
+			game.Run(GameSession.kRETURN);
 
 			Assert.Equal(uuid, game.Uuid);
 			Assert.NotNull(GameSession.Layer<UILobby>());

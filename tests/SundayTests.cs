@@ -33,7 +33,7 @@ namespace GameTests
 				Firebase.Server.Set(user + "MY_CLOTHES_DATA/BOTTOM", 125302);
 			}
 			game.Start();
-			game.Run("frames 5", "logo", "frames 60", "back", "tap", "frames 300");
+			game.Run(GameSession.kRETURN);
 
 			// Saturday night's event ends on Sunday morning, which waits in the lobby for the letter
 			game.Run("press UILobby OnBtnMap", "frames 60");

@@ -6,19 +6,6 @@ namespace GameTests
 {
 	public class WardrobeTests
 	{
-		static readonly string[] kBOOT = { "frames 5", "logo", "frames 60", "back", "tap", "frames 300" };
-
-		/// <summary>A player past the tutorial with these values in the server record, restarted (not yet booted).</summary>
-		static GameSession PlayerWith(params (string Path, int Value)[] _record)
-		{
-			var game = new GameSession();
-			game.ToLobby();
-			Firebase.Server.Set("USERS/" + game.Uuid + "/TUTORIAL", 4);
-			foreach (var (path, value) in _record) Firebase.Server.Set("USERS/" + game.Uuid + "/" + path, value);
-			game.Start();
-			return game;
-		}
-
 		/// <summary>"press TYPE#n METHOD" for the active slot of that type named so (tabs "01".., items by code), counted as the host counts.</summary>
 		static string Press<T>(string _name, string _method) where T : MonoBehaviour
 		{
@@ -31,8 +18,8 @@ namespace GameTests
 		[Fact]
 		public void TopBoughtInTheShopIsWornAndStaysOnAfterARestart()
 		{
-			var game = PlayerWith();
-			game.Run(kBOOT);
+			var game = GameSession.PastTutorial();
+			game.Run(GameSession.kRETURN);
 			game.Run("press UILobby OnBtnShop");
 			game.Run(Press<UIStyleShopTab>("02", "OnBtn"));
 			game.Run(Press<UIStyleShopSlot>("125202", "OnBtn"), "press UIItemDetail OnBtnBuy");
@@ -46,15 +33,15 @@ namespace GameTests
 			Assert.Equal(125202, (int)game.User["MY_CLOTHES_DATA"]["TOP"]);
 
 			game.Start();
-			game.Run(kBOOT);
+			game.Run(GameSession.kRETURN);
 			Assert.Contains("m_TextureOfTop [texture ITEM_125202]", game.Screen);
 		}
 
 		[Fact]
 		public void ItemDearerThanTheRubiesOffersTheRubyShopAndBuysNothing()
 		{
-			var game = PlayerWith();
-			game.Run(kBOOT);
+			var game = GameSession.PastTutorial();
+			game.Run(GameSession.kRETURN);
 			game.Run("press UILobby OnBtnShop");
 			game.Run(Press<UIStyleShopTab>("04", "OnBtn"));
 			// 은빛 티아라: 50 rubies, the player has 30
@@ -68,8 +55,8 @@ namespace GameTests
 		[Fact]
 		public void OnePieceTopTakesOffTheBottomsAndBottomsPutTheBaseTopBack()
 		{
-			var game = PlayerWith(("ITEM/125203", 1), ("ITEM/125302", 1));
-			game.Run(kBOOT);
+			var game = GameSession.PastTutorial(("ITEM/125203", 1), ("ITEM/125302", 1));
+			game.Run(GameSession.kRETURN);
 			game.Run("press UILobby OnBtnWearInventory", "press UIWardrobe OnBtnTop");
 			game.Run(Press<UIWardrobeSlot>("125203", "OnBtn"), "frames 2");
 			Assert.Contains("m_TextureOfTop [texture ITEM_125203]", game.Screen);
@@ -87,8 +74,8 @@ namespace GameTests
 		{
 			// 은빛 티아라 needs 매력 30; the player has 10
 			string toast = string.Format(GameSession.Text(892003), GameSession.Text(190002), GameSession.Text(125403));
-			var game = PlayerWith(("ITEM/110002", 60));
-			game.Run(kBOOT);
+			var game = GameSession.PastTutorial(("ITEM/110002", 60));
+			game.Run(GameSession.kRETURN);
 			game.Run("press UILobby OnBtnShop");
 			game.Run(Press<UIStyleShopTab>("04", "OnBtn"));
 			game.Run(Press<UIStyleShopSlot>("125403", "OnBtn"), "press UIItemDetail OnBtnBuy", "frames 5");
@@ -99,7 +86,7 @@ namespace GameTests
 			// owned (a gift, say), it still can't be worn
 			Firebase.Server.Set("USERS/" + game.Uuid + "/ITEM/125403", 1);
 			game.Start();
-			game.Run(kBOOT);
+			game.Run(GameSession.kRETURN);
 			game.Run("press UILobby OnBtnWearInventory", "press UIWardrobe OnBtnAcc");
 			game.Run(Press<UIWardrobeSlot>("125403", "OnBtn"), "frames 2");
 			Assert.Contains(toast, game.Screen);

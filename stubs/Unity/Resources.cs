@@ -82,14 +82,15 @@ namespace UnityEngine
 			if (asset == null && (type == typeof(Object) || type == typeof(GameObject)))
 			{
 				// a prefab's own settings, where a job needs them: the root script's serialized values as JSON
-				string settings = Path.Combine(Application.dataPath, "Resources", path + ".prefab");
+				string file = Path.Combine(Application.dataPath, "Resources", path + ".prefab");
+				string settings = File.Exists(file) ? File.ReadAllText(file) : null;
 				// a prefab named otherwise than its root script names the script there ("m_Script")
-				var script = ScriptType(path.Substring(path.LastIndexOf('/') + 1)) ?? (File.Exists(settings) ? ScriptType(System.Text.Json.JsonDocument.Parse(File.ReadAllText(settings)).RootElement.TryGetProperty("m_Script", out var name) ? name.GetString() : "") : null);
+				var script = ScriptType(path.Substring(path.LastIndexOf('/') + 1)) ?? ScriptType(SettingsScript(settings));
 				if (script != null) asset = Placeholder(script, true);
-				if (asset is GameObject prefab && File.Exists(settings))
+				if (asset is GameObject prefab && settings != null)
 				{
-					JsonUtility.FromJsonOverwrite(File.ReadAllText(settings), prefab.GetComponent(script));
-					PlaceObjects(prefab, (MonoBehaviour)prefab.GetComponent(script), File.ReadAllText(settings));
+					JsonUtility.FromJsonOverwrite(settings, prefab.GetComponent(script));
+					PlaceObjects(prefab, (MonoBehaviour)prefab.GetComponent(script), settings);
 				}
 			}
 			if (asset != null) s_Cache[key] = asset;
@@ -115,6 +116,13 @@ namespace UnityEngine
 				}
 			}
 			return null;
+		}
+
+		static string SettingsScript(string _settings)
+		{
+			if (_settings == null) return null;
+			using var doc = System.Text.Json.JsonDocument.Parse(_settings);
+			return doc.RootElement.TryGetProperty("m_Script", out var name) ? name.GetString() : null;
 		}
 
 		/// <summary>The objects a prefab's settings list under "@objects": placed, with a box collider and a button calling the root script.</summary>
@@ -159,23 +167,16 @@ namespace UnityEngine
 		static GameObject PrefabOf(string _suffix)
 		{
 			if (_suffix.Length == 0) return null;
-			var script = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException) { return new Type[0]; } })
-				.FirstOrDefault(t => t.Name.EndsWith(_suffix) && t.IsClass && !t.IsAbstract && typeof(Component).IsAssignableFrom(t));
+			var script = Scripts().FirstOrDefault(t => t.Name.EndsWith(_suffix));
 			return script == null ? null : Placeholder(script, true);
 		}
 
-		internal static Type ScriptType(string _name)
-		{
-			foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				if (asm.IsDynamic) continue;
-				Type t;
-				try { t = asm.GetTypes().FirstOrDefault(x => x.Name == _name && x.IsClass && !x.IsAbstract && typeof(Component).IsAssignableFrom(x)); }
-				catch (ReflectionTypeLoadException) { continue; }
-				if (t != null) return t;
-			}
-			return null;
-		}
+		/// <summary>The script classes of the loaded assemblies.</summary>
+		static IEnumerable<Type> Scripts() => AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
+			.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException) { return new Type[0]; } })
+			.Where(t => t.IsClass && !t.IsAbstract && typeof(Component).IsAssignableFrom(t));
+
+		internal static Type ScriptType(string _name) => _name == null ? null : Scripts().FirstOrDefault(t => t.Name == _name);
 
 		/// <summary>The one asset of a ScriptableObject type the placeholders point at, as a project holds one such asset.</summary>
 		public static T Asset<T>() where T : ScriptableObject => (T)Asset(typeof(T));
