@@ -6,24 +6,18 @@ namespace GameTests
 {
 	public class EndingTests
 	{
-		static void TapUntil(GameSession _game, Func<bool> _done)
-		{
-			for (int i = 0; i < 30 && !_done(); i++) _game.Run("tap", "frames 30");
-			Assert.True(_done());
-		}
-
 		[Fact]
 		public void TheEndingChoicePlaysBothEndingsAndConfirmStartsRoundTwo()
 		{
 			// Cedric at appeal level 3, Elliot at level 1 (his choice is left out)
 			var game = GameSession.InLobby(("DAYS", 60), ("DAY_OF_TIME", 4), ("ITEM/3", 60), ("STATUS/190001", 30));
 			game.Run("press UILobby OnBtnMap", "frames 60");
-			TapUntil(game, () => game.Screen.Contains("UIChoiceSlot"));
+			game.TapUntil(() => game.Screen.Contains("UIChoiceSlot"));
 			game.Run("frames 120", "end UIChoiceSlot EndShowAnimation");
 			Assert.Null(GameHost.Host.Find("UIChoiceSlot#2"));
 			game.Run("press UIChoiceSlot#1 OnBtn", "frames 120");
 
-			TapUntil(game, () => game.Screen.Contains("UIItemObtain"));
+			game.TapUntil(() => game.Screen.Contains("UIItemObtain"));
 			Assert.Contains("m_LabelOfEndingName \"" + GameSession.Text(1500081) + "\"", game.Screen);
 			Assert.Contains("m_LabelOfItemNotice \"" + GameSession.Text(900063) + "\"", game.Screen);
 

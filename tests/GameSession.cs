@@ -79,6 +79,13 @@ namespace GameTests
 			return game;
 		}
 
+		/// <summary>Taps (a second apart; the first tap of a line ends its typing) until the condition holds.</summary>
+		public void TapUntil(Func<bool> _done)
+		{
+			for (int i = 0; i < 60 && !_done(); i++) Run("tap", "seconds 1");
+			Assert.True(_done());
+		}
+
 		/// <summary>A new player: the logo, a guest sign-in, the notice closed, a tap on the title.</summary>
 		public void ToLobby()
 		{

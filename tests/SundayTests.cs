@@ -6,12 +6,6 @@ namespace GameTests
 {
 	public class SundayTests
 	{
-		static void TapUntil(GameSession _game, Func<bool> _done)
-		{
-			for (int i = 0; i < 30 && !_done(); i++) _game.Run("tap", "frames 30");
-			Assert.True(_done());
-		}
-
 		/// <summary>
 		/// Week 1 asks for the blouse 125202 and the skirt 125302 (30 points) and intellect and charm 15
 		/// (a new player has 10); the second answer scores 40. Dressed: 70, Good; not dressed: 40, Normal.
@@ -37,8 +31,8 @@ namespace GameTests
 
 			// Saturday night's event ends on Sunday morning, which waits in the lobby for the letter
 			game.Run("press UILobby OnBtnMap", "frames 60");
-			TapUntil(game, () => ScriptManager.Instance.IsPlay());
-			TapUntil(game, () => !ScriptManager.Instance.IsPlay());
+			game.TapUntil(() => ScriptManager.Instance.IsPlay());
+			game.TapUntil(() => !ScriptManager.Instance.IsPlay());
 			game.Run("frames 200");
 			Assert.False(ScriptManager.Instance.IsPlay());
 			Assert.Equal(7, (int)game.User["DAYS"]);
@@ -55,15 +49,15 @@ namespace GameTests
 			game.Run("frames 200");
 			Assert.True(ScriptManager.Instance.IsPlay());
 
-			TapUntil(game, () => game.Screen.Contains("UIChoiceSlot"));
+			game.TapUntil(() => game.Screen.Contains("UIChoiceSlot"));
 			game.Run("frames 120", "end UIChoiceSlot EndShowAnimation", "press UIChoiceSlot#2 OnBtn", "frames 120");
 
 			// the last tap starts the reward effects (appeal, status, item); taps while they run do not end the episode
-			TapUntil(game, () => game.Screen.Contains("UIItemObtain"));
+			game.TapUntil(() => game.Screen.Contains("UIItemObtain"));
 			game.Run("tap", "frames 30", "tap", "frames 30");
 			Assert.Equal(1, (int)game.User["DAY_OF_TIME"]);
 			game.Run("back", "frames 30");
-			TapUntil(game, () => !ScriptManager.Instance.IsPlay());
+			game.TapUntil(() => !ScriptManager.Instance.IsPlay());
 			game.Run("frames 120");
 
 			var record = game.User;

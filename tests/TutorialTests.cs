@@ -7,13 +7,6 @@ namespace GameTests
 {
 	public class TutorialTests
 	{
-		/// <summary>Taps (a second apart, the first tap of a line ends its typing) until the condition holds.</summary>
-		static void TapUntil(GameSession _game, Func<bool> _done)
-		{
-			for (int i = 0; i < 60 && !_done(); i++) _game.Run("tap", "seconds 1");
-			Assert.True(_done());
-		}
-
 		static int Line => ScriptManager.Instance.GetCurrentIndex();
 		static int Stage => DataManager.Instance.UserData.TUTORIAL;
 
@@ -31,25 +24,25 @@ namespace GameTests
 			game.ToLobby();
 
 			// Prol: the prologue and its one choice
-			TapUntil(game, () => Host.Find("UIChoiceSlot") != null);
+			game.TapUntil(() => Host.Find("UIChoiceSlot") != null);
 			game.Run("end UIChoiceSlot EndShowAnimation", "press UIChoiceSlot OnBtn");
-			TapUntil(game, () => Stage == 1);
+			game.TapUntil(() => Stage == 1);
 			Assert.Equal(1, (int)game.User["TUTORIAL"]);
 
 			// Mail: the lobby's mail button, the tutorial mail's [받기] grants the sweet, [삭제] closes the mail
-			TapUntil(game, () => Line == 2);
+			game.TapUntil(() => Line == 2);
 			Point(game, 3);
 			Assert.NotNull(GameSession.Layer<UIMailPopup>());
 			Point(game, 4);
 			Assert.Equal(1, (int)game.User["ITEM"]["121017"]);
 			Point(game, 5);
 			Assert.Null(GameSession.Layer<UIMail>());
-			TapUntil(game, () => Stage == 2);
+			game.TapUntil(() => Stage == 2);
 			Assert.Equal(2, (int)game.User["TUTORIAL"]);
 
 			// Inventory: the bag, the sweet's slot, [사용] (+1 on every stat), the close button
 			int intellect = DataManager.Instance.GetStatusValue(190001);
-			TapUntil(game, () => Line == 2);
+			game.TapUntil(() => Line == 2);
 			Point(game, 3);
 			Point(game, 4);
 			Assert.Contains("m_LabelOfName \"" + GameSession.Text(121017) + "\"", game.Screen);
@@ -58,20 +51,20 @@ namespace GameTests
 			Assert.Equal(intellect + 1, (int)game.User["STATUS"]["190001"]);
 			Point(game, 6);
 			Assert.Null(GameSession.Layer<UIInventory>());
-			TapUntil(game, () => Stage == 3);
+			game.TapUntil(() => Stage == 3);
 			Assert.Equal(3, (int)game.User["TUTORIAL"]);
 
 			// RoundOff: the status window opened and closed (its slide-out ends in PopUI), then [외출] ends the day
-			TapUntil(game, () => Line == 2);
+			game.TapUntil(() => Line == 2);
 			Point(game, 3);
 			Assert.NotNull(GameSession.Layer<UIStatus>());
-			TapUntil(game, () => Line == 4);
+			game.TapUntil(() => Line == 4);
 			Point(game, 4);
 			game.Run("end UIStatus PopUI");
 			Assert.Null(GameSession.Layer<UIStatus>());
-			TapUntil(game, () => Line == 6);
+			game.TapUntil(() => Line == 6);
 			Point(game, 7);
-			TapUntil(game, () => Stage == 4);
+			game.TapUntil(() => Stage == 4);
 			game.Run("seconds 2");
 
 			var user = game.User;
