@@ -42,6 +42,20 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void ReopenedBagTakesItsSlotsBackFromThePool()
+		{
+			var game = GameSession.InLobby(("ITEM/120001", 2));
+			int Slots() => StandIn.SceneObjects(true).Count(g => g.GetComponent<UIItemSlot>() != null);
+			game.Run("press UILobby OnBtnInventory", "frames 10", "back", "frames 10");
+			int made = Slots();
+
+			game.Run("press UILobby OnBtnInventory", "frames 10");
+			Assert.Contains("m_LabelOfTitle \"" + string.Format(GameSession.Text(800110), 2, 10) + "\"", game.Screen);
+			game.Run("back", "frames 10");
+			Assert.Equal(made, Slots());
+		}
+
+		[Fact]
 		public void RandomBoxDrawGoesByMailWhenTheBagIsFullAndIntoTheBagWhenThereIsRoom()
 		{
 			// ten slots full: box 134503 (every draw takes a slot), box 134001 and eight items
