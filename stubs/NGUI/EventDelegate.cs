@@ -86,4 +86,13 @@ public class EventDelegate
 		if (list == null) return;
 		foreach (var entry in list.ToArray()) entry?.Execute();
 	}
+
+	/// <summary>Runs a widget's onChange with the widget's static current set to it, as NGUI does.</summary>
+	internal static void Execute<T>(List<EventDelegate> list, ref T current, T widget)
+	{
+		var previous = current;
+		current = widget;
+		try { Execute(list); }
+		finally { current = previous; }
+	}
 }

@@ -22,10 +22,7 @@ public class UIInput : MonoBehaviour
 			string v = value ?? "";
 			if (m_Value == v) return;
 			m_Value = v;
-			var previous = current;
-			current = this;
-			try { EventDelegate.Execute(m_OnChange); }
-			finally { current = previous; }
+			EventDelegate.Execute(m_OnChange, ref current, this);
 		}
 	}
 }

@@ -23,10 +23,7 @@ public class UIPopupList : UIWidgetContainer
 		{
 			if (m_Value == value) return;
 			m_Value = value;
-			var previous = current;
-			current = this;
-			try { EventDelegate.Execute(m_OnChange); }
-			finally { current = previous; }
+			EventDelegate.Execute(m_OnChange, ref current, this);
 		}
 	}
 

@@ -22,10 +22,7 @@ public class UIProgressBar : UIWidgetContainer
 			float v = Mathf.Clamp01(value);
 			if (m_Value == v) return;
 			m_Value = v;
-			var previous = current;
-			current = this;
-			try { EventDelegate.Execute(m_OnChange); }
-			finally { current = previous; }
+			EventDelegate.Execute(m_OnChange, ref current, this);
 		}
 	}
 }

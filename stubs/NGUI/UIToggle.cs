@@ -22,9 +22,6 @@ public class UIToggle : UIWidgetContainer
 		if (m_Value == state) return;
 		m_Value = state;
 		if (!notify) return;
-		var previous = current;
-		current = this;
-		try { EventDelegate.Execute(m_OnChange); }
-		finally { current = previous; }
+		EventDelegate.Execute(m_OnChange, ref current, this);
 	}
 }
