@@ -34,6 +34,16 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void MissingBundleDataGoesBackToTheServerDataInsteadOfHanging()
+		{
+			var game = new GameSession(true);
+			Firebase.Server.Set("SERVER_DATA/PLATFORM_DATA/ANDROID/VERSION/0/BUNDLE_VERSION", 2);
+			game.Run("frames 5", "logo", "frames 60");
+			Assert.Empty(StandIn.Errors);
+			Assert.NotNull(GameSession.Layer<UIValidClient>());
+		}
+
+		[Fact]
 		public void ReviewBuildLoadsTheShippedBundlesWithPartOfThemEvictedFromTheCache()
 		{
 			var game = new GameSession(true);

@@ -78,7 +78,7 @@ namespace Bratara
         /// Faulted and canceled tasks both count as errors, with no difference between network and
         /// database faults.
         /// </summary>
-        private bool IsError(Task _task)
+        protected bool IsError(Task _task)
         {
             bool bCompleted = _task.IsCompleted;
             bool bFaulted = _task.IsFaulted;

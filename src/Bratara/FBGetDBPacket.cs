@@ -10,14 +10,13 @@ namespace Bratara
 
 		}
         /// <summary>
-        /// Reads task.Result before the fault check, so a failed read throws here and _callback is
-        /// never reached.
+        /// A failed read has no result to read, so it goes to the failure callback without one.
         /// </summary>
         public override void Execute(Action _callback)
 		{
 			m_DatabaseRef.GetValueAsync().ContinueWith(task =>
 			{
-				ExecuteResultCallback(task, task.Result.GetRawJsonValue());
+				ExecuteResultCallback(task, IsError(task) ? null : task.Result.GetRawJsonValue());
 				_callback();
 			});
 		}

@@ -16,8 +16,8 @@ namespace Bratara
 			const long kMaxAllowedSize = 1 * 1024 * 1024;
 			GetStorageReference().GetBytesAsync(kMaxAllowedSize).ContinueWith(_task =>
 			{
-				// The bytes are decoded as UTF-8 text.
-				string result = Encoding.UTF8.GetString(_task.Result);
+				// The bytes are decoded as UTF-8 text; a failed download has none.
+				string result = IsError(_task) ? null : Encoding.UTF8.GetString(_task.Result);
 
                 ExecuteResultCallback(_task, result);
                 _callback();

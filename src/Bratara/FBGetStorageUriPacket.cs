@@ -12,11 +12,10 @@ namespace Bratara
 
         public override void Execute(Action _callback)
         {
-			// Reads the result before checking the task, so a failed lookup throws instead of
-			// calling failure.
+			// A failed lookup has no address to read, so it goes to the failure callback.
 			GetStorageReference().GetDownloadUrlAsync().ContinueWith(_task =>
 			{
-				ExecuteResultCallback(_task, _task.Result.ToString());
+				ExecuteResultCallback(_task, IsError(_task) ? null : _task.Result.ToString());
 				_callback();
 			});
         }

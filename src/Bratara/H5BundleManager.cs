@@ -129,13 +129,14 @@ namespace Bratara
 		}
 
 		/// <summary>
-		/// Clears the callback after reporting, so one request reports Error at most once through
-		/// this path.
+		/// Clears the callback before reporting, so one request reports Error at most once through
+		/// this path and a retry started by the report keeps its own callback.
 		/// </summary>
 		private void ResError()
 		{
-			m_ResultAction.Invoke(kRESULT_TYPE.Error);
+			Action<kRESULT_TYPE> action	= m_ResultAction;
 			m_ResultAction	= null;
+			action.Invoke(kRESULT_TYPE.Error);
 		}
 
 		/// <summary>

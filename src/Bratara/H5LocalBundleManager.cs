@@ -325,8 +325,9 @@ namespace Bratara
 
 		private void ResError()
 		{
-			m_ResultAction.Invoke(kRESULT_TYPE.Error);
+			Action<kRESULT_TYPE> action	= m_ResultAction;
 			m_ResultAction	= null;
+			action.Invoke(kRESULT_TYPE.Error);
 		}
 	}
 }
