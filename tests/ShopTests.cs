@@ -79,6 +79,7 @@ namespace GameTests
 			Assert.Equal(Toast(900023), Redeem("RUBY2024GIFT1"));   // over 12 characters
 			Assert.Equal(Toast(900023), Redeem("RUBYGIFTCODE"));    // no digit
 			Assert.Equal(Toast(900023), Redeem("R1"));              // under 12: its group (first 4) is missing
+			Assert.Equal(Toast(900023), Redeem("RUBY.024MORE"));    // not only letters and digits
 			Assert.Equal(Toast(900023), Redeem("NONE2024CODE"));    // unknown
 			Assert.Equal(Toast(900024), Redeem("OLD02019CODE"));    // out of dates
 			Assert.Equal(Toast(900025), Redeem("SOLO2NDCODE8"));    // one-user coupon taken by another

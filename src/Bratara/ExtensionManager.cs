@@ -27,12 +27,12 @@ namespace Bratara
         #endregion Parse To Enum
 
         /// <summary>
-        /// True when the text holds at least one ASCII letter and at least one digit. Other
-        /// characters are allowed, so "ab1!" passes.
+        /// True when the text holds only ASCII letters and digits, at least one of each, so "ab1!"
+        /// fails.
         /// </summary>
         public static bool IsEnglishAndNumber( this string _text )
         {
-            Regex regex = new Regex( @"[a-zA-Z]" );
+            Regex regex = new Regex( @"^[a-zA-Z0-9]*[a-zA-Z][a-zA-Z0-9]*$" );
             if (false == regex.IsMatch( _text ))
                 return false;
 
