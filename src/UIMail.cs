@@ -156,7 +156,7 @@ public sealed class UIMail : H5Layer
 			MAIL_DATA data = m_List[i].GetData();
 			// Mails with a reward that has not been obtained are kept; mails without a reward, or
 			// already claimed, are removed.
-			if (data.REWARD != null && data.OBTAIN_DT == 0)
+			if (data.REWARD != null && data.REWARD.Count > 0 && data.OBTAIN_DT == 0)
 			{
 				continue;
 			}

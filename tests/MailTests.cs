@@ -70,6 +70,16 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void RemoveAllDropsAMailWithoutRewardsAndKeepsAnUnclaimedOne()
+		{
+			var game = GameSession.InLobby(("MAIL/1767225600500", new Dictionary<string, object> {
+				{ "MAIL_ID", "1767225600500" }, { "TYPE", 0 }, { "TITLE", "공지" }, { "MESSAGE", "점검 안내" }, { "OBTAIN_DT", 0 } }));
+			game.Run("press UILobby OnBtnMail", "frames 10", "press UIMail OnBtnRemoveAll", "frames 10");
+			Assert.Null(game.User["MAIL"]["1767225600500"]);
+			Assert.Single(MailRewards(game, kMAIL_TYPE.Attendance));
+		}
+
+		[Fact]
 		public void NewMailReloadsTheListAndAFullInventoryRefusesIt()
 		{
 			// ten bonus items (121xxx) fill the ten slots of the first inventory step
