@@ -930,6 +930,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
 
             SingletonObject<DataManager>.Instance.UseItem(_itemCode, 1);
             SingletonObject<DataManager>.Instance.AddMail(newMail);
+            SingletonGameObject<GameManager>.Instance.Notify<UIAsset>(UIAsset.kNOTIFY.UpdateCash);
             SingletonGameObject<GameManager>.Instance.Notify<UIInventory>(UIInventory.kNOTIFY.CheckUseItem);
         });
 
