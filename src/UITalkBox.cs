@@ -751,8 +751,8 @@ public sealed class UITalkBox : H5Layer
             //사용 가능한 힌트 선택지가 있는지 체크
             if (false == availableHint)
             {
-                //단순 출력 용도가 아닌 선택지 일때
-                if (0 != data.VALUE)
+                //가격이 없고 단순 출력 용도가 아닌 선택지 일때
+                if (0 == data.PRICE && 0 != data.VALUE)
                 {
                     availableHint = true;
                 }
@@ -764,8 +764,8 @@ public sealed class UITalkBox : H5Layer
             yield return SingletonObject<YieldManager>.Instance.GetYield(kCHOICE_ENABLE_DELAY);
         }
 
-        // The hint shows only when at least one choice has a nonzero VALUE and the caller allowed
-        // hints (0).
+        // The hint shows only when at least one free choice has a nonzero VALUE and the caller
+        // allowed hints (0).
         m_RootOfHint.SetActive(availableHint && 0 == _hintOff);
         m_RootOfHintTag.SetActive(m_RootOfHint.activeSelf);
 

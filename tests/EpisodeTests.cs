@@ -26,6 +26,7 @@ namespace GameTests
 			var game = GameSession.InLobby();
 			ToFirstChoice(game);
 			Assert.Equal(4, ScriptManager.Instance.GetCurrentIndex());
+			Assert.True(SettingsTests.Shown<UITalkBox>("m_RootOfHint"));
 
 			// SELECT 110, first button: Elliot (2) +5, mental (190005) +2 on the starting 10
 			game.Run("press UIChoiceSlot#1 OnBtn", "frames 20");
@@ -107,6 +108,17 @@ namespace GameTests
 				Assert.NotNull(user["SELECT"]["110"]);
 				Assert.Equal(0, (int)user["ITEM"]["810024"]);
 			}
+		}
+
+		[Fact]
+		public void HintIsNotOfferedWhereOnlyAPaidChoiceHasAValue()
+		{
+			// Monday class (SELECT 200): only the third button, for 5 rubies, counts
+			var game = GameSession.InLobby(("DAYS", 8), ("DAY_OF_TIME", 1), ("ITEM/810025", 1));
+			game.Run("press UILobby OnBtnMap", "frames 60", "press UILobbyCharacter OnBtn", "frames 150");
+			game.TapUntil(() => game.Screen.Contains("UIChoiceSlot"));
+			game.Run("end UIChoiceSlot EndShowAnimation", "frames 60");
+			Assert.False(SettingsTests.Shown<UITalkBox>("m_RootOfHint"));
 		}
 
 		[Fact]

@@ -8,7 +8,7 @@ namespace GameTests
 	public class SettingsTests
 	{
 		/// <summary>Whether a GameObject field of the layer is shown (the title's roots hold no labels to print).</summary>
-		static bool Shown<T>(string _field) where T : H5Object =>
+		internal static bool Shown<T>(string _field) where T : H5Object =>
 			((GameObject)typeof(T).GetField(_field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameSession.Layer<T>())).activeSelf;
 
 		static float Volume(kTAG _tag) => GameObject.FindWithTag(_tag.ToString()).GetComponent<AudioSource>().volume;
