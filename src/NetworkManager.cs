@@ -636,6 +636,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
             }
 
             SingletonObject<DataManager>.Instance.AddMail(newGiftMail);
+            SingletonObject<DataManager>.Instance.AddMail(newTutorialMail);
 
             foreach (int index in followingData.CHOICE)
             {

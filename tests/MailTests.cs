@@ -80,6 +80,15 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void TutorialHintMailOfTheFirstSundayNightIsListedAtOnce()
+		{
+			var game = GameSession.InLobby(("DAYS", 7), ("DAY_OF_TIME", 4));
+			game.Run("press UILobby OnBtnMap", "frames 60", "press UILobbyCharacter OnBtn", "frames 200", "press UILobby OnBtnMail", "frames 10");
+			Assert.Equal(8, (int)game.User["DAYS"]);
+			Assert.Contains(GameSession.Text(891012), game.Screen);
+		}
+
+		[Fact]
 		public void NewMailReloadsTheListAndAFullInventoryRefusesIt()
 		{
 			// ten bonus items (121xxx) fill the ten slots of the first inventory step
