@@ -1128,13 +1128,22 @@ public sealed class DataManager : SingletonObject<DataManager>
             return;
         }
 
+        int index = -1;
         JSONNode.Enumerator enumerator = _node.GetEnumerator();
         while (enumerator.MoveNext())
         {
+            // A map keyed by small integers comes from the server as an array ({"1":1,"2":1} as
+            // [null,1,1]): the position is then the key, and empty positions are skipped.
+            index++;
+            if (enumerator.Current.Value.IsNull)
+            {
+                continue;
+            }
+
             ITEM_DATA data = new ITEM_DATA();
             // Each key is an item code and each value is a quantity, as in {"125003":"2"}. Both
             // must be integer strings, or int.Parse throws.
-            data.ITEM_CODE = int.Parse(enumerator.Current.Key);
+            data.ITEM_CODE = _node.AsArray != null ? index : int.Parse(enumerator.Current.Key);
             data.QTY = int.Parse(enumerator.Current.Value.Value);
             _list.Add(data);
         }
@@ -1580,10 +1589,18 @@ public sealed class DataManager : SingletonObject<DataManager>
             return;
         }
 
+        int index = -1;
         foreach (var pair in _node)
         {
-            // Keys are illustration ids, and the values are presence flags.
-            int illustration = int.Parse(pair.Key);
+            // Keys are illustration ids, and the values are presence flags; an array (the
+            // server's form of small integer keys) is keyed by position, with empty ones skipped.
+            index++;
+            if (pair.Value.IsNull)
+            {
+                continue;
+            }
+
+            int illustration = _node.AsArray != null ? index : int.Parse(pair.Key);
             m_UserData.SHARED_ILLUSTRATION.Add(illustration);
         }
     }

@@ -36,6 +36,20 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void BothEndingsOfACharacterComeBackAsAnArrayAndTheAlbumShowsThem()
+		{
+			// the server hands {"1":..,"2":..} back as [null,..,..]
+			var game = GameSession.InLobby(("ENDING/1", 1), ("ENDING/2", 1), ("SHARED_ILLUSTRATION/1", 1), ("SHARED_ILLUSTRATION/2", 1));
+			int rubies = (int)game.User["ITEM"]["110002"];
+
+			game.Run("press UILobby OnBtnAlbum", "press UIAlbumCharacterSlot#1 OnBtn", "press UIAlbum OnToggleIllustration");
+			game.Run("press UIAlbumIllustSlot#2 OnBtn", "seconds 2");
+			Assert.True(GameManager.Instance.IsActive<UIIllustration>());
+			game.Run("press UIIllustration OnBtnSharedIllu", "frames 30");
+			Assert.Equal(rubies, (int)game.User["ITEM"]["110002"]);
+		}
+
+		[Fact]
 		public void ReplayedEndingGrantsNothingToTheNextEpisode()
 		{
 			var game = PlayerWithEndingOne();
