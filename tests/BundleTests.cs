@@ -21,6 +21,7 @@ namespace GameTests
 			game.Run("press UIPopup OnBtnConfirm");
 			Assert.Contains(string.Format(GameSession.Text(900034), 100), game.Screen);
 			game.Run("frames 120", "press UITitle OnBtnSignInGuest", "press UIPopup OnBtnConfirm", "frames 60", "back", "tap", "frames 300");
+			game.Run(GameSession.kPROLOGUE);
 			Assert.Contains("m_LabelOfCash \"30\"", game.Screen);
 			// the support mail tells the bundle version loaded
 			game.Run("press UIAsset OnBtnConfig", "press UIConfig OnBtnMail");
@@ -50,6 +51,7 @@ namespace GameTests
 			Firebase.Server.Set("SERVER_DATA/PLATFORM_DATA/ANDROID/REVIEW_VERSION", Constants.kVERSION_CODE);
 			// the title loads five of the bundles, the prologue the rest
 			game.Run("frames 5", "logo", "frames 100", "press UITitle OnBtnSignInGuest", "press UIPopup OnBtnConfirm", "frames 60", "tap", "frames 300");
+			game.Run(GameSession.kPROLOGUE);
 			Assert.NotNull(GameSession.Layer<UILobby>());
 
 			game.Start(true);

@@ -60,12 +60,13 @@ namespace GameTests
 		/// <summary>A returning player's start: the logo, the notice closed, a tap on the title.</summary>
 		public static readonly string[] kRETURN = { "frames 5", "logo", "frames 60", "back", "tap", "frames 300" };
 
-		/// <summary>A player past the tutorial, with these fields of the server record set, started again (before the logo).</summary>
+		/// <summary>A player past the tutorial (on day 1, where its last stage leaves them), with these fields of the server record set, started again (before the logo).</summary>
 		public static GameSession PastTutorial(params (string path, object value)[] _fields)
 		{
 			var game = new GameSession();
 			game.ToLobby();
 			Firebase.Server.Set("USERS/" + game.Uuid + "/TUTORIAL", 4);
+			Firebase.Server.Set("USERS/" + game.Uuid + "/DAYS", 1);
 			foreach (var (path, value) in _fields) Firebase.Server.Set("USERS/" + game.Uuid + "/" + path, value);
 			game.Start();
 			return game;
@@ -86,10 +87,17 @@ namespace GameTests
 			Assert.True(_done());
 		}
 
-		/// <summary>A new player: the logo, a guest sign-in, the notice closed, a tap on the title.</summary>
+		/// <summary>A new player up to the prologue's first scene: the logo, a guest sign-in, the notice closed, a tap on the title.</summary>
+		public static readonly string[] kNEW = { "frames 5", "logo", "frames 30", "press UITitle OnBtnSignInGuest", "press UIPopup OnBtnConfirm", "frames 60", "back", "tap", "frames 300" };
+
+		/// <summary>The prologue's three scenes pressed through; the lobby comes after the last one.</summary>
+		public static readonly string[] kPROLOGUE = { "press UIPrologue NextScene", "press UIPrologue NextScene", "press UIPrologue NextScene", "frames 300" };
+
+		/// <summary>A new player: up to the prologue, then through it to the lobby.</summary>
 		public void ToLobby()
 		{
-			Run("frames 5", "logo", "frames 30", "press UITitle OnBtnSignInGuest", "press UIPopup OnBtnConfirm", "frames 60", "back", "tap", "frames 300");
+			Run(kNEW);
+			Run(kPROLOGUE);
 		}
 	}
 }

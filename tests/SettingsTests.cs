@@ -39,6 +39,7 @@ namespace GameTests
 		{
 			var game = new GameSession();
 			game.Run("frames 5", "logo", "frames 30", "press UITitle OnBtnSignInGoogle", "frames 60", "back", "tap", "frames 300");
+			game.Run(GameSession.kPROLOGUE);
 			string uuid = game.Uuid;
 			game.Run("press UIAsset OnBtnConfig", "press UIConfig OnBtnSignOut");
 			Assert.Contains(GameSession.Text(900054), game.Screen);
@@ -47,7 +48,9 @@ namespace GameTests
 			Assert.False(DataManager.Instance.GetConfigData().AUTO_LOGIN);
 
 			Firebase.Server.Set("USERS/" + uuid + "/ITEM/110002", 99);
-			game.Run("press UITitle OnBtnSignInGoogle", "frames 60", "back", "tap", "frames 300", "press UIAsset OnBtnConfig", "press UIConfig OnBtnDrop", "frames 60");
+			game.Run("press UITitle OnBtnSignInGoogle", "frames 60", "back", "tap", "frames 300");
+			game.Run(GameSession.kPROLOGUE);
+			game.Run("press UIAsset OnBtnConfig", "press UIConfig OnBtnDrop", "frames 60");
 			Assert.True(Shown<UITitle>("m_RootOfButtons"));
 			Assert.Equal("\"\"", Firebase.Server.GetJson("USERS/" + uuid));
 
@@ -60,11 +63,8 @@ namespace GameTests
 		[Fact]
 		public void RefusedWriteShowsTheErrorAndRestartsToTheTitleWithTheDataKept()
 		{
-			var game = new GameSession();
-			game.ToLobby();
 			// a new day's attendance is written on entering the lobby
-			Firebase.Server.Set("USERS/" + game.Uuid + "/ATTENDANCE_DT", 0);
-			game.Start();
+			var game = GameSession.PastTutorial(("ATTENDANCE_DT", 0));
 			game.Run("frames 5", "logo", "frames 60", "back");
 			// the record but DT, the server's stamp of each sign-in
 			System.Func<string> record = () => { var user = game.User.AsObject(); user.Remove("DT"); return user.ToJsonString(); };

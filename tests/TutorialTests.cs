@@ -69,7 +69,8 @@ namespace GameTests
 
 			var user = game.User;
 			Assert.Equal(4, (int)user["TUTORIAL"]);
-			Assert.Equal(2, (int)user["DAYS"]);
+			Assert.Equal(1, (int)user["DAYS"]);
+			Assert.Contains("m_LabelOfDayOfTheWeek \"" + GameSession.Text(940005) + "\"", game.Screen);
 			Assert.False(TutorialManager.Instance.IsTutorial());
 			Assert.Null(GameSession.Layer<UITutorialInput>());
 			Assert.Empty(UnityEngine.StandIn.Errors);

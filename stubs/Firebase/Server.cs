@@ -129,13 +129,13 @@ namespace Firebase
 			}
 		}
 
-		/// <summary>What a new game starts from (as the game itself writes at a new round).</summary>
+		/// <summary>What a new game starts from: day 0, the day before play, which the tutorial's last stage ends; the rest as the game itself writes at a new round.</summary>
 		static Dictionary<string, object> NewUser()
 		{
 			return new Dictionary<string, object>
 			{
 				{ "DT", NowMs() },
-				{ "DAYS", 1L },
+				{ "DAYS", 0L },
 				{ "DAY_OF_TIME", 1L },
 				{ "ROUND", 0L },
 				{ "TUTORIAL", 0L },

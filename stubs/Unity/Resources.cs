@@ -6,7 +6,9 @@
 // serialized values as JSON, and under "@objects" the objects of the real prefab a tap needs: each
 // {"path": child names from the root, "a/b" (a field's placeholder child is named after its field;
 // missing ones are made; "" is the root), "position": its local position, "size": its BoxCollider's
-// size, "onClick": the root script's method its UIButton calls}, e.g. the lobby's mail button.
+// size, "onClick": the root script's method its UIButton calls, "texture": the asset path of the blank
+// texture its UITexture shows, "field": the root script's array field it is added to}, e.g. the
+// lobby's mail button, the prologue's scenes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -147,6 +149,16 @@ namespace UnityEngine
 				if (o.TryGetProperty("position", out var position)) t.localPosition = JsonUtility.FromJson<Vector3>(position.GetRawText());
 				if (o.TryGetProperty("size", out var size)) (t.GetComponent<BoxCollider>() ?? t.gameObject.AddComponent<BoxCollider>()).size = JsonUtility.FromJson<Vector3>(size.GetRawText());
 				if (o.TryGetProperty("onClick", out var onClick)) (t.GetComponent<UIButton>() ?? t.gameObject.AddComponent<UIButton>()).onClick.Add(new EventDelegate(_script, onClick.GetString()));
+				if (o.TryGetProperty("texture", out var texture)) (t.GetComponent<UITexture>() ?? t.gameObject.AddComponent<UITexture>()).mainTexture = (Texture)LoadFile(texture.GetString(), typeof(Texture2D));
+				if (o.TryGetProperty("field", out var field))
+				{
+					var f = Clone.SerializedFields(_script.GetType()).First(x => x.Name == field.GetString());
+					var items = (Array)f.GetValue(_script);
+					var grown = Array.CreateInstance(f.FieldType.GetElementType(), items.Length + 1);
+					items.CopyTo(grown, 0);
+					grown.SetValue(t.gameObject, items.Length);
+					f.SetValue(_script, grown);
+				}
 			}
 		}
 
