@@ -1078,7 +1078,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
         }
         else if(_code <= Constants.kMAX_CHARACTER)
         {
-            int value = SingletonObject<DataManager>.Instance.GetAppeal(_code) + _value;
+            int value = SingletonObject<DataManager>.Instance.GetItemCount(_code) + _value;
             _packet.AddValue((string)"ITEM/" + _code, Mathf.Max(0, value));
         }
         else
