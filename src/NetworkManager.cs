@@ -757,10 +757,18 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
                 itemData.QTY = 0;
             }
 
+            // 보상은 초기화된 값 위에 다음 업데이트로 보낸다. (STATUS 와 STATUS/<code> 는 한 업데이트에 함께 쓸 수 없다.)
+            FBUpdateDBPacket rewardPacket = new FBUpdateDBPacket(ResError, null);
+            rewardPacket.AddPath(Constants.kROOT_USERS);
+            rewardPacket.AddPathForUUID();
+
             foreach (ITEM_DATA data in followingData.REWARD)
             {
+                AddRewardToPacket(rewardPacket, data.ITEM_CODE, data.QTY);
                 AddRewardToUserData(data.ITEM_CODE, data.QTY);
             }
+
+            SingletonGameObject<FirebaseManager>.Instance.AddPacket(rewardPacket);
 
             SingletonObject<DataManager>.Instance.AddEndingCount(_index);
             SingletonObject<DataManager>.Instance.Round ++;
@@ -785,11 +793,6 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
         packet.AddValue("CHARACTER", null);
 
         AddLogToPacket(packet, kLOG.EndingDT, 0, 0);
-
-        foreach (ITEM_DATA data in followingData.REWARD)
-        {
-            AddRewardToPacket(packet, data.ITEM_CODE, data.QTY);
-        }
 
         packet.AddValue((string)"ENDING/" + _index, SingletonObject<DataManager>.Instance.GetEndingCount(_index) + 1);
         packet.AddValue("ROUND", SingletonObject<DataManager>.Instance.Round + 1);
