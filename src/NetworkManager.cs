@@ -1064,7 +1064,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
                 for (kSTATUS i = kSTATUS.Intellect; i <= kSTATUS.Mental; ++i)
                 {
                     int maxValue = SingletonObject<DataManager>.Instance.GetMaxStatus(i);
-                    int value = SingletonObject<DataManager>.Instance.GetStatusValue((int)i, false) + _value;
+                    int value = _packet.GetValue((string)"STATUS/" + (int)i, SingletonObject<DataManager>.Instance.GetStatusValue((int)i, false)) + _value;
                     value = Mathf.Max(0, value);
                     value = Mathf.Min(value, maxValue);
                     _packet.AddValue((string)"STATUS/" + (int)i, value);
@@ -1073,7 +1073,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
             else
             {
                 int maxValue = SingletonObject<DataManager>.Instance.GetMaxStatus(_code.Parse<kSTATUS>());
-                int value = SingletonObject<DataManager>.Instance.GetStatusValue(_code, false) + _value;
+                int value = _packet.GetValue((string)"STATUS/" + _code, SingletonObject<DataManager>.Instance.GetStatusValue(_code, false)) + _value;
                 value = Mathf.Max(0, value);
                 value = Mathf.Min(value, maxValue);
                 _packet.AddValue((string)"STATUS/" + _code, value);
@@ -1081,12 +1081,12 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
         }
         else if(_code <= Constants.kMAX_CHARACTER)
         {
-            int value = SingletonObject<DataManager>.Instance.GetItemCount(_code) + _value;
+            int value = _packet.GetValue((string)"ITEM/" + _code, SingletonObject<DataManager>.Instance.GetItemCount(_code)) + _value;
             _packet.AddValue((string)"ITEM/" + _code, Mathf.Max(0, value));
         }
         else
         {
-            int value = SingletonObject<DataManager>.Instance.GetItemCount(_code) + _value;
+            int value = _packet.GetValue((string)"ITEM/" + _code, SingletonObject<DataManager>.Instance.GetItemCount(_code)) + _value;
             _packet.AddValue((string)"ITEM/" + _code, Mathf.Max(0, value));
         }
     }

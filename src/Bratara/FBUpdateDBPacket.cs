@@ -34,16 +34,21 @@ namespace Bratara
         }
 
         /// <summary>
-        /// Repeated integer adds for one key are summed, for example 3 then 2 gives 5; the stored
-        /// value must already be an int.
+        /// A repeated integer for one key replaces the earlier one: callers pass whole values, built
+        /// on GetValue when the key may already be set.
         /// </summary>
         public void AddValue(string _key, int _value)
 		{
+			m_Value[_key] = _value;
+        }
+
+        /// <summary>
+        /// The integer this update already sets for the key, or _default when it sets none.
+        /// </summary>
+        public int GetValue(string _key, int _default)
+		{
 			object resultValue;
-			if (m_Value.TryGetValue(_key, out resultValue) == true)
-                m_Value[_key] = (int)resultValue + _value;
-            else
-                m_Value.Add(_key, _value);
+			return m_Value.TryGetValue(_key, out resultValue) == true ? (int)resultValue : _default;
         }
 
         /// <summary>
