@@ -1723,6 +1723,11 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
         packet.AddValue("ENDING_TYPE", _endingType);
         packet.AddValue("INDEX", _index);
 
+        foreach (ITEM_DATA data in SingletonObject<DataManager>.Instance.UserData.FOLLOWING.REWARD)
+        {
+            packet.AddValue("REWARD/" + data.ITEM_CODE, data.QTY);
+        }
+
         SingletonGameObject<FirebaseManager>.Instance.AddPacket(packet);
     }
     /// <summary>

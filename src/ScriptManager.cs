@@ -568,7 +568,8 @@ public sealed class ScriptManager : SingletonGameObject<ScriptManager>
 
             if (loop == m_nIndex)
             {
-                UpdateTalkBox(value.NAME_CODE, null, value.SELECT_CODE, value.TIME, value.HINT);
+                // The line's reward was counted when it was shown and saved with it, so it is only shown.
+                UpdateTalkBox(value.NAME_CODE, SingletonObject<DataManager>.Instance.GetEpisodeRewardData(value.REWARD_GROUP), value.SELECT_CODE, value.TIME, value.HINT);
                 UpdateBG(bg);
 
                 // VIB is in seconds; for example, 0.5 becomes 500 ms.
@@ -726,7 +727,8 @@ public sealed class ScriptManager : SingletonGameObject<ScriptManager>
         }
 
         // Saves progress only while an episode is running and the app loses focus; the server
-        // stores the direction, event, ending type and line index for PlayFollowingData to resume.
+        // stores the direction, event, ending type, line index and the rewards counted so far for
+        // PlayFollowingData to resume.
         if (m_State == kSTATE.None)
         {
             return;
