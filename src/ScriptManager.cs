@@ -403,6 +403,10 @@ public sealed class ScriptManager : SingletonGameObject<ScriptManager>
 
         m_CurrentDirectionData = SingletonObject<DataManager>.Instance.GetDirectionData(m_EventType, _data.SCRIPT_INDEX);
 
+        // 메인 이벤트는 PlayMainEvent 와 같이 서브 이벤트 클리어 여부로 분기한다.
+        MAIN_DIRECTION_SEQ_DATA mainData = m_CurrentDirectionData as MAIN_DIRECTION_SEQ_DATA;
+        m_bClearSubEvent = mainData != null && mainData.SUB_EVENT_TYPE != 0 && SingletonObject<DataManager>.Instance.CheckClearSubEvent(mainData.SUB_EVENT_TYPE, mainData.SUB_EVENT_QTY);
+
         m_bEndingReplay = false;
 
         SoundManager.Instance.StopBGM(true);
