@@ -82,6 +82,33 @@ namespace GameTests
 			Assert.Empty(StandIn.Errors);
 		}
 
+		/// <summary>
+		/// Cedric's garden event (day 2) saved on its reward line (appeal +3, sociability +1) and gone on
+		/// from after a restart: the line shows its filled text and the record ends as played straight
+		/// through on the first answer (appeal 5 + 3, sociability 10 + 1).
+		/// </summary>
+		[Fact]
+		public void AnEpisodeSavedOnItsRewardLineGoesOnAfterARestartAsPlayedStraightThrough()
+		{
+			var game = GameSession.InLobby(("DAYS", 2), ("DAY_OF_TIME", 2));
+			game.Run("press UILobby OnBtnMap", "frames 120", "press UIMap OnBtnRoyalPalace", "frames 10", "press UIMapPlaceSlot#1 OnBtn", "frames 120");
+			game.TapUntil(() => game.Screen.Contains("UIChoiceSlot"));
+			game.Run("frames 120", "end UIChoiceSlot EndShowAnimation", "press UIChoiceSlot#1 OnBtn", "frames 120");
+			game.TapUntil(() => ScriptManager.Instance.GetCurrentIndex() == 6);
+			game.Run("focus off");
+
+			game.Start();
+			game.Run(GameSession.kRETURN);
+			game.Run("press UILobby OnBtnMap", "frames 150", "seconds 30");
+			Assert.Equal("[474747ff]" + string.Format(ScriptManager.Instance.GetScript(6), GameSession.Text(3)) + "[-]", Talk(game));
+			game.TapUntil(() => !ScriptManager.Instance.IsPlay());
+			game.Run("frames 200");
+
+			var user = game.User;
+			Assert.Equal(8, (int)user["ITEM"]["3"]);
+			Assert.Equal(11, (int)user["STATUS"]["190003"]);
+		}
+
 		[Theory]
 		[InlineData(0)]
 		[InlineData(1)]
