@@ -256,14 +256,7 @@ namespace Firebase
 			lock (s_Lock)
 			{
 				EnsureLoaded();
-				object node = s_Root;
-				foreach (string key in _path)
-				{
-					var dict = node as Dictionary<string, object>;
-					if (dict == null || dict.TryGetValue(key, out node) == false)
-						return null;
-				}
-				return node;
+				return FindIn(s_Root, _path);
 			}
 		}
 
