@@ -1167,7 +1167,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
     /// <param name="_callback"></param>
     public void ReqSendGift(int _charIndex, int _itemCode, Action _callback)
     {
-        int charAppeal = SingletonObject<DataManager>.Instance.GetAppeal(_charIndex);
+        int charAppeal = SingletonObject<DataManager>.Instance.GetItemCount(_charIndex);
         int addAppeal = SingletonObject<DataManager>.Instance.GetGiftAppealValue(_charIndex, _itemCode);
         int itemCode = 0;
 

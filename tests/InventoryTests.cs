@@ -106,12 +106,14 @@ namespace GameTests
 		}
 
 		[Theory]
-		[InlineData(120001, 13)]	// liked by 세드릭: +3
-		[InlineData(120004, 7)]		// disliked: -3
-		[InlineData(120003, 11)]	// neither: NORMAL_VALUE 1
-		public void GiftChangesTheAppealByTheItemsValueOnceADay(int _item, int _appeal)
+		[InlineData(120001, 13, 0)]	// liked by 세드릭: +3
+		[InlineData(120004, 7, 0)]	// disliked: -3
+		[InlineData(120003, 11, 0)]	// neither: NORMAL_VALUE 1
+		[InlineData(120001, 13, 11)]	// liked, while a saved episode holds +11 for him: the episode adds it at its end
+		public void GiftChangesTheAppealByTheItemsValueOnceADay(int _item, int _appeal, int _pending)
 		{
-			var game = GameSession.PastTutorial(("ITEM/3", 10), ("ITEM/" + _item, 2));
+			var game = _pending == 0 ? GameSession.PastTutorial(("ITEM/3", 10), ("ITEM/" + _item, 2))
+				: GameSession.PastTutorial(("ITEM/3", 10), ("ITEM/" + _item, 2), ("FOLLOWING/INDEX", 6), ("FOLLOWING/REWARD/3", _pending));
 			game.Run(GameSession.kRETURN);
 			game.Run("press UILobby OnBtnInventory", "frames 10", "press UIItemDetail OnBtnSendGift", "press UIAlbumCharacterSlot OnBtn", "frames 10");
 
