@@ -19,8 +19,7 @@ namespace GameTests
 		[Fact]
 		public void StatusItemRaisesItsStatUpToTheMaximumAndShowsTheChange()
 		{
-			var game = GameSession.PastTutorial(("ITEM/120001", 2), ("STATUS/190004", 98));
-			game.Run(GameSession.kRETURN);
+			var game = GameSession.InLobby(("ITEM/120001", 2), ("STATUS/190004", 98));
 			game.Run("press UILobby OnBtnInventory", "frames 10");
 			Assert.Contains("m_LabelOfTitle \"" + string.Format(GameSession.Text(800110), 2, 10) + "\"", game.Screen);
 
@@ -59,8 +58,7 @@ namespace GameTests
 		public void RandomBoxDrawGoesByMailWhenTheBagIsFullAndIntoTheBagWhenThereIsRoom()
 		{
 			// ten slots full: box 134503 (every draw takes a slot), box 134001 and eight items
-			var game = GameSession.PastTutorial(("ITEM/134503", 1), ("ITEM/134001", 1), ("ITEM/120003", 8));
-			game.Run(GameSession.kRETURN);
+			var game = GameSession.InLobby(("ITEM/134503", 1), ("ITEM/134001", 1), ("ITEM/120003", 8));
 			game.Run("press UILobby OnBtnInventory", "frames 10");
 
 			game.Run("press " + Slot(134503) + " OnBtn", "press UIItemDetail OnBtnUse", "frames 5");
@@ -112,9 +110,8 @@ namespace GameTests
 		[InlineData(120001, 13, 11)]	// liked, while a saved episode holds +11 for him: the episode adds it at its end
 		public void GiftChangesTheAppealByTheItemsValueOnceADay(int _item, int _appeal, int _pending)
 		{
-			var game = _pending == 0 ? GameSession.PastTutorial(("ITEM/3", 10), ("ITEM/" + _item, 2))
-				: GameSession.PastTutorial(("ITEM/3", 10), ("ITEM/" + _item, 2), ("FOLLOWING/INDEX", 6), ("FOLLOWING/REWARD/3", _pending));
-			game.Run(GameSession.kRETURN);
+			var game = _pending == 0 ? GameSession.InLobby(("ITEM/3", 10), ("ITEM/" + _item, 2))
+				: GameSession.InLobby(("ITEM/3", 10), ("ITEM/" + _item, 2), ("FOLLOWING/INDEX", 6), ("FOLLOWING/REWARD/3", _pending));
 			game.Run("press UILobby OnBtnInventory", "frames 10", "press UIItemDetail OnBtnSendGift", "press UIAlbumCharacterSlot OnBtn", "frames 10");
 
 			var user = game.User;

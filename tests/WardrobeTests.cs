@@ -18,8 +18,7 @@ namespace GameTests
 		[Fact]
 		public void TopBoughtInTheShopIsWornAndStaysOnAfterARestart()
 		{
-			var game = GameSession.PastTutorial();
-			game.Run(GameSession.kRETURN);
+			var game = GameSession.InLobby();
 			game.Run("press UILobby OnBtnShop");
 			game.Run(Press<UIStyleShopTab>("02", "OnBtn"));
 			game.Run(Press<UIStyleShopSlot>("125202", "OnBtn"), "press UIItemDetail OnBtnBuy");
@@ -40,8 +39,7 @@ namespace GameTests
 		[Fact]
 		public void ItemDearerThanTheRubiesOffersTheRubyShopAndBuysNothing()
 		{
-			var game = GameSession.PastTutorial();
-			game.Run(GameSession.kRETURN);
+			var game = GameSession.InLobby();
 			game.Run("press UILobby OnBtnShop");
 			game.Run(Press<UIStyleShopTab>("04", "OnBtn"));
 			// 은빛 티아라: 50 rubies, the player has 30
@@ -55,8 +53,7 @@ namespace GameTests
 		[Fact]
 		public void OnePieceTopTakesOffTheBottomsAndBottomsPutTheBaseTopBack()
 		{
-			var game = GameSession.PastTutorial(("ITEM/125203", 1), ("ITEM/125302", 1));
-			game.Run(GameSession.kRETURN);
+			var game = GameSession.InLobby(("ITEM/125203", 1), ("ITEM/125302", 1));
 			game.Run("press UILobby OnBtnWearInventory", "press UIWardrobe OnBtnTop");
 			game.Run(Press<UIWardrobeSlot>("125203", "OnBtn"), "frames 2");
 			Assert.Contains("m_TextureOfTop [texture ITEM_125203]", game.Screen);
@@ -74,8 +71,7 @@ namespace GameTests
 		{
 			// 은빛 티아라 needs 매력 30; the player has 10
 			string toast = string.Format(GameSession.Text(892003), GameSession.Text(190002), GameSession.Text(125403));
-			var game = GameSession.PastTutorial(("ITEM/110002", 60));
-			game.Run(GameSession.kRETURN);
+			var game = GameSession.InLobby(("ITEM/110002", 60));
 			game.Run("press UILobby OnBtnShop");
 			game.Run(Press<UIStyleShopTab>("04", "OnBtn"));
 			game.Run(Press<UIStyleShopSlot>("125403", "OnBtn"), "press UIItemDetail OnBtnBuy", "frames 5");
