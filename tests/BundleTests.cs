@@ -45,6 +45,18 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void AFailedManifestDownloadGoesBackToTheServerDataInsteadOfThrowing()
+		{
+			var game = new GameSession(true);
+			// the manifest's address kept from an earlier start no longer opens
+			Directory.CreateDirectory(Path.Combine(game.PersistentPath, "1"));
+			File.WriteAllText(Path.Combine(game.PersistentPath, "1", "Android"), "file:///nowhere/Android");
+			game.Run("frames 5", "logo", "frames 60");
+			Assert.Empty(StandIn.Errors);
+			Assert.NotNull(GameSession.Layer<UIValidClient>());
+		}
+
+		[Fact]
 		public void ReviewBuildLoadsTheShippedBundlesWithPartOfThemEvictedFromTheCache()
 		{
 			var game = new GameSession(true);

@@ -40,10 +40,10 @@ namespace Bratara
             {
                 var asyncOperation = request.SendWebRequest();
 
-                while (asyncOperation.isDone == false)
+                while (asyncOperation.isDone == false || string.IsNullOrEmpty(asyncOperation.webRequest.error) == false)
                 {
-                    // On error the result callback gets the error text and a null bundle, and
-                    // polling stops. isDone is then still false, so no bundle result follows.
+                    // On error, during the request or at its end, the result callback gets the
+                    // error text and a null bundle, and polling stops; no bundle result follows.
                     // _callback still runs.
                     if (string.IsNullOrEmpty(asyncOperation.webRequest.error) == false)
                     {
@@ -56,7 +56,7 @@ namespace Bratara
                     yield return null;
                 }
 
-                if (asyncOperation.isDone == true)
+                if (asyncOperation.isDone == true && string.IsNullOrEmpty(request.error) == true)
                 {
                     AssetBundle bundle = DownloadHandlerAssetBundle.GetContent(request);
 

@@ -59,7 +59,7 @@ namespace Bratara
                 var _async = _request.SendWebRequest();
                 while (true)
                 {
-                    if (_async.isDone)
+                    if (_async.isDone && string.IsNullOrEmpty(_async.webRequest.error))
                     {
                         // The result is delivered before progress and before auto-release, so the
                         // callback has to use or copy the assets before Unload(true) destroys
@@ -73,9 +73,8 @@ namespace Bratara
                         }
                         break;
                     }
-                    // This error check only runs while the request is unfinished; a request that
-                    // finishes with an error takes the isDone branch and GetContent may return
-                    // null.
+                    // A request that ends with an error, or has one while unfinished, reports it
+                    // with a null bundle.
                     if (!string.IsNullOrEmpty(_async.webRequest.error))//문제 발생
                     {
                         m_ResultCallback(_async.webRequest.error, string.Empty, null);

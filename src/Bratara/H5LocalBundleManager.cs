@@ -105,7 +105,7 @@ namespace Bratara
 				UnityWebRequestAsyncOperation async = request.SendWebRequest();
 				while(true)
 				{
-					if(async.isDone)
+					if(async.isDone && string.IsNullOrEmpty(async.webRequest.error))
 					{
 						AssetBundle bundle = DownloadHandlerAssetBundle.GetContent(request);
 
