@@ -86,6 +86,18 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void AWriteAnsweredAfterItsTimeOutLeavesTheQueueAlone()
+		{
+			var game = GameSession.PastTutorial(("ATTENDANCE_DT", 0));
+			game.Run("frames 5", "logo", "frames 60", "back");
+			Firebase.Server.HoldWrites = true;
+			try { game.Run("tap", "frames 300", "seconds 11"); }
+			finally { Firebase.Server.HoldWrites = false; }
+			game.Run("frames 60");
+			Assert.Empty(StandIn.Errors);
+		}
+
+		[Fact]
 		public void DebugLogListsTheLastLogsSendsThemAndClears()
 		{
 			var game = new GameSession();

@@ -1,5 +1,6 @@
 using System;
 using Firebase.Database;
+using Firebase.Extensions;
 namespace Bratara
 {
 	public sealed class FBGetDBPacket: FBBasedDBPacket
@@ -14,7 +15,7 @@ namespace Bratara
         /// </summary>
         public override void Execute(Action _callback)
 		{
-			m_DatabaseRef.GetValueAsync().ContinueWith(task =>
+			m_DatabaseRef.GetValueAsync().ContinueWithOnMainThread(task =>
 			{
 				ExecuteResultCallback(task, IsError(task) ? null : task.Result.GetRawJsonValue());
 				_callback();

@@ -1,5 +1,6 @@
 using System;
 using Firebase.Storage;
+using Firebase.Extensions;
 using System.Text;
 using UnityEngine;
 namespace Bratara
@@ -14,7 +15,7 @@ namespace Bratara
         {
 			// Files over 1 MiB (1,048,576 bytes) fail the download.
 			const long kMaxAllowedSize = 1 * 1024 * 1024;
-			GetStorageReference().GetBytesAsync(kMaxAllowedSize).ContinueWith(_task =>
+			GetStorageReference().GetBytesAsync(kMaxAllowedSize).ContinueWithOnMainThread(_task =>
 			{
 				// The bytes are decoded as UTF-8 text; a failed download has none.
 				string result = IsError(_task) ? null : Encoding.UTF8.GetString(_task.Result);

@@ -1,5 +1,6 @@
 using System;
 using Firebase.Storage;
+using Firebase.Extensions;
 
 namespace Bratara
 {
@@ -13,7 +14,7 @@ namespace Bratara
         public override void Execute(Action _callback)
         {
 			// A failed lookup has no address to read, so it goes to the failure callback.
-			GetStorageReference().GetDownloadUrlAsync().ContinueWith(_task =>
+			GetStorageReference().GetDownloadUrlAsync().ContinueWithOnMainThread(_task =>
 			{
 				ExecuteResultCallback(_task, IsError(_task) ? null : _task.Result.ToString());
 				_callback();

@@ -1,4 +1,5 @@
 using System;
+using Firebase.Extensions;
 namespace Bratara
 {
 	public sealed class FBSetDBPacket: FBBasedDBPacket
@@ -22,7 +23,7 @@ namespace Bratara
 		public override void Execute(Action _callback)
 		{
 			// Replaces everything at the path with m_Value.
-			m_DatabaseRef.SetValueAsync(m_Value).ContinueWith(task =>
+			m_DatabaseRef.SetValueAsync(m_Value).ContinueWithOnMainThread(task =>
 			{
 				ExecuteResultCallback(task);
 				_callback();

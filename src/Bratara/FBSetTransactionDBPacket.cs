@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Firebase.Database;
+using Firebase.Extensions;
 namespace Bratara
 {
 	/// <summary>
@@ -55,7 +56,7 @@ namespace Bratara
 				mutableData.Value = dictionary;
                 
                 return TransactionResult.Success(mutableData);
-            }).ContinueWith(task =>
+            }).ContinueWithOnMainThread(task =>
             {
 				ExecuteResultCallback(task);
 				_callback();

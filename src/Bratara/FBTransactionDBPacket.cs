@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Firebase.Database;
+using Firebase.Extensions;
 namespace Bratara
 {
 	/// <summary>
@@ -53,7 +54,7 @@ namespace Bratara
 				mutableData.Value = dictionary;
                 
                 return TransactionResult.Success(mutableData);
-            }).ContinueWith(task =>
+            }).ContinueWithOnMainThread(task =>
             {
 				ExecuteResultCallback(task);
 				_callback();

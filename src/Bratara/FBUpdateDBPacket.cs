@@ -1,5 +1,6 @@
 using System;
 using Firebase.Database;
+using Firebase.Extensions;
 using System.Collections.Generic;
 
 
@@ -26,7 +27,7 @@ namespace Bratara
 
         public override void Execute(Action _callback)
 		{
-            m_DatabaseRef.UpdateChildrenAsync(m_Value).ContinueWith(task =>
+            m_DatabaseRef.UpdateChildrenAsync(m_Value).ContinueWithOnMainThread(task =>
             {
                 ExecuteResultCallback(task);
 				_callback();

@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 using TwitterKit.Unity;
 using Firebase.Database;
+using Firebase.Extensions;
 
 namespace Bratara
 {
@@ -106,10 +107,13 @@ namespace Bratara
 			m_fExecuteTime  = Time.realtimeSinceStartup;
 
 			// The packet stays at the head of the queue until it finishes or times out, so
-			// RemovePacket always dequeues the one that ran.
-			m_QueueOfPacket.Peek().Execute(()=>
+			// RemovePacket always dequeues the one that ran; one that timed out is no longer there
+			// when it finishes late, and leaves the queue alone.
+			FBBasedPacket packet = m_QueueOfPacket.Peek();
+			packet.Execute(()=>
 			{
-				RemovePacket(false);
+				if (m_bConnectedDB == true && m_QueueOfPacket.Peek() == packet)
+					RemovePacket(false);
 			});
 		}
 
@@ -153,9 +157,9 @@ namespace Bratara
 				return;
 			}
 
-			// The continuation may run off Unity's main thread, so the callback has to cope with
-			// that.
-			FirebaseAuth.DefaultInstance.SignInAnonymouslyAsync().ContinueWith(task =>
+			// The continuation runs on Unity's main thread, where PlayerPrefs and the callback may
+			// be used.
+			FirebaseAuth.DefaultInstance.SignInAnonymouslyAsync().ContinueWithOnMainThread(task =>
 			{
 				string errorMsg = GetErrorMessage(task);
 
@@ -191,8 +195,14 @@ namespace Bratara
                 var auth = FirebaseAuth.DefaultInstance;
                 var credential = Firebase.Auth.FacebookAuthProvider.GetCredential(_token);
 
-                auth.SignInWithCredentialAsync(credential).ContinueWith(task =>
+                auth.SignInWithCredentialAsync(credential).ContinueWithOnMainThread(task =>
                 {
+                    if (string.IsNullOrEmpty(GetErrorMessage(task)) == false)
+                    {
+                        _callback(false);
+                        return;
+                    }
+
                     PlayerPrefs.SetString(kUUID_KEY, task.Result.UserId);
                     _callback(true);
                 });
@@ -221,8 +231,14 @@ namespace Bratara
 
                 Firebase.Auth.Credential credential = Firebase.Auth.TwitterAuthProvider.GetCredential(session.authToken.token, session.authToken.secret);
 
-                auth.SignInWithCredentialAsync(credential).ContinueWith(task =>
+                auth.SignInWithCredentialAsync(credential).ContinueWithOnMainThread(task =>
                 {
+                    if (string.IsNullOrEmpty(GetErrorMessage(task)) == false)
+                    {
+                        _callback(false);
+                        return;
+                    }
+
                     PlayerPrefs.SetString(kUUID_KEY, task.Result.UserId);
                     _callback(true);
                 });
@@ -279,8 +295,14 @@ namespace Bratara
 			var auth = FirebaseAuth.DefaultInstance;
 			Credential credential = GoogleAuthProvider.GetCredential(token, null);
 
-			auth.SignInWithCredentialAsync(credential).ContinueWith(task =>
+			auth.SignInWithCredentialAsync(credential).ContinueWithOnMainThread(task =>
 			{
+				if (string.IsNullOrEmpty(GetErrorMessage(task)) == false)
+				{
+					_callback(false);
+					return;
+				}
+
 				PlayerPrefs.SetString(kUUID_KEY, task.Result.UserId);
 				_callback(true);
 			});
@@ -344,7 +366,8 @@ namespace Bratara
             if (bCompleted == true && bFaulted == false && bCanceled == false)
                 return errorMsg;
 
-            errorMsg = _task.Exception.Message.ToString();
+            // A canceled task has no exception.
+            errorMsg = bCanceled == true ? "Canceled" : _task.Exception.Message.ToString();
 
             return errorMsg;
         }

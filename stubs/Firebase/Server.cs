@@ -51,6 +51,14 @@ namespace Firebase
 		/// <summary>Set by a test: every database write of the game then fails with a faulted task.</summary>
 		public static bool RefuseWrites { get; set; }
 
+		/// <summary>Set by a test: every database write of the game then waits, unanswered, until it is set back to false.</summary>
+		public static bool HoldWrites
+		{
+			get => s_Held != null;
+			set { var held = s_Held; s_Held = value ? held ?? new TaskCompletionSource() : null; if (!value) held?.SetResult(); }
+		}
+		static TaskCompletionSource s_Held;
+
 		/// <summary>Added to this machine's clock wherever the server tells the time.</summary>
 		public static TimeSpan ClockOffset { get; set; }
 
@@ -373,6 +381,8 @@ namespace Firebase
 		/// <summary>A set or multi-path update from a reference: a completed task, or a faulted one when refused.</summary>
 		internal static Task Write(List<KeyValuePair<string[], object>> _writes)
 		{
+			if (s_Held != null)
+				return s_Held.Task.ContinueWith(_ => Write(_writes), UnityEngine.StandIn.Scheduler).Unwrap();
 			try
 			{
 				if (RefuseWrites)
