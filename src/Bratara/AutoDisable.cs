@@ -21,12 +21,12 @@ namespace Bratara
             CacheGameObject.SetActive( false );
         }
 
-        void Enable()
+        void OnEnable()
         {
             m_fTime = 0.0f;
         }
 
-        void Disable()
+        void OnDisable()
         {
             m_fTime = 0.0f;
         }

@@ -74,16 +74,16 @@ namespace Bratara
             //집중상태가 아닐경우
             if (!hasFocus)
             {
-                // Records when focus was lost so the gap can be folded into the tick when focus
-                // returns.
-                m_fPauseTime = Time.realtimeSinceStartup;
+                // Records where the tick started on the real clock, so the gap can be folded into
+                // the tick when focus returns.
+                m_fPauseTime = Time.realtimeSinceStartup - m_fTick;
             }
             else
             {
-                // Adds the unfocused gap to the tick, since Update and deltaTime do not run while
-                // the app is out of focus. Example: focus lost at 100.0 s and regained at 130.0 s
-                // adds 30.0 to the tick.
-                m_fTick += (Time.realtimeSinceStartup - m_fPauseTime);
+                // Brings the tick up to the real time since it started, as Update and deltaTime may
+                // or may not run while the app is out of focus. Example: focus lost at 100.0 s and
+                // regained at 130.0 s adds 30.0 to the tick, once.
+                m_fTick = Mathf.Max(m_fTick, Time.realtimeSinceStartup - m_fPauseTime);
             }
             // The tick is adjusted before subscribers run, so a handler that reads GetTick sees
             // the corrected value.

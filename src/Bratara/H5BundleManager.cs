@@ -136,7 +136,7 @@ namespace Bratara
 		{
 			Action<kRESULT_TYPE> action	= m_ResultAction;
 			m_ResultAction	= null;
-			action.Invoke(kRESULT_TYPE.Error);
+			action?.Invoke(kRESULT_TYPE.Error);
 		}
 
 		/// <summary>

@@ -62,7 +62,7 @@ namespace Bratara
                 _text = JsonUtility.ToJson( new T() );
             }
 
-            if (_type == EncryptManager.kTYPE.Base64)
+            else if (_type == EncryptManager.kTYPE.Base64)
                 _text = SingletonObject<EncryptManager>.Instance.DecryptBase64( _text );
 
             return JsonUtility.FromJson<T>( _text );
