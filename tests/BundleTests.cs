@@ -57,6 +57,26 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void BundlesMissingFromTheStorageReportOneErrorForTheCheck()
+		{
+			// version 3 on the storage holds its bundle data and manifest, and none of the bundles
+			string storage = Path.Combine(StandIn.RootPath, "stubs", "Storage", "Android");
+			Directory.CreateDirectory(Path.Combine(storage, "3", "Android"));
+			try
+			{
+				File.Copy(Path.Combine(storage, "1", "BundleData.json"), Path.Combine(storage, "3", "BundleData.json"));
+				foreach (var file in Directory.GetFiles(Path.Combine(storage, "1", "Android"))) File.Copy(file, Path.Combine(storage, "3", "Android", Path.GetFileName(file)));
+				var game = new GameSession(true);
+				Firebase.Server.Set("SERVER_DATA/PLATFORM_DATA/ANDROID/VERSION/0/BUNDLE_VERSION", 3);
+				game.Run("frames 5", "logo", "frames 120");
+				// one retry at a time queues at most the ten addresses the manifest lists; a retry for each failure, ten for each
+				Assert.InRange(FirebaseManager.Instance.GetRemainPacketCount(), 0, 10);
+				Assert.Empty(StandIn.Errors);
+			}
+			finally { Directory.Delete(Path.Combine(storage, "3"), true); }
+		}
+
+		[Fact]
 		public void ReviewBuildLoadsTheShippedBundlesWithPartOfThemEvictedFromTheCache()
 		{
 			var game = new GameSession(true);

@@ -136,7 +136,7 @@ namespace Bratara
 		{
 			Action<kRESULT_TYPE> action	= m_ResultAction;
 			m_ResultAction	= null;
-			action?.Invoke(kRESULT_TYPE.Error);
+			action.Invoke(kRESULT_TYPE.Error);
 		}
 
 		/// <summary>
@@ -211,16 +211,23 @@ namespace Bratara
 				return;
 			}
 
-			// URI replies can arrive in any order. This counter lets only the last reply finish
-			// the check and report the result.
+			// URI replies can arrive in any order. This counter, failed replies included, lets only
+			// the last reply unload the manifest and finish the check.
 			int	nCheckCount			= 0;
+			// However many of the addresses fail, the check reports Error once, at the first.
+			bool bFailed			= false;
 			var manifest			= _bundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest");
 			string[] arrListOfName	= manifest.GetAllAssetBundles();
 			int nLength				= arrListOfName.Length;
 			for(int i=0; i<nLength; i++)
 			{
 				string sBundleName	= arrListOfName[i];
-				var packet			= new FBGetStorageUriPacket(ResError, (string _uri) =>
+				var packet			= new FBGetStorageUriPacket(() =>
+				{
+					if(++nCheckCount == nLength)
+						_bundle.Unload(true);
+					if(bFailed == false) { bFailed = true; ResError(); }
+				}, (string _uri) =>
 				{
 					nCheckCount++;
 
@@ -253,6 +260,8 @@ namespace Bratara
 						// The manifest is unloaded only after all replies, since every pending
 						// callback still reads hashes from it.
 						_bundle.Unload(true);
+						if(bFailed == true)
+							return;
 
 						// Example: with 10 bundles, 0 queued gives None, 10 gives NeedToAll and 3
 						// gives NeedToPart.
