@@ -19,6 +19,13 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
     {
         DownloadTextPacket packet = new DownloadTextPacket((_error, _json) =>
         {
+            if (IsError(_error) || string.IsNullOrEmpty(_json))
+            {
+                ErrorToCrash();
+
+                return;
+            }
+
             ServerTime = long.Parse(_json);
             SingletonGameObject<GameManager>.Instance.ClearTick();
             _callback.Invoke();

@@ -75,5 +75,18 @@ namespace GameTests
 			game.Run("press UIPopup OnBtnConfirm");
 			Assert.True(StandIn.QuitRequested);
 		}
+
+		[Fact]
+		public void FailedServerTimeOffersARestartThatGoesOnToTheTitle()
+		{
+			var game = new GameSession();
+			Firebase.Server.RefuseFunctions = true;
+			try { game.Run("frames 5", "logo", "frames 60"); }
+			finally { Firebase.Server.RefuseFunctions = false; }
+			Assert.Contains(GameSession.Text(900015), game.Screen);
+
+			game.Run("press UIPopup OnBtnConfirm", "frames 60", "press UITitle OnBtnSignInGuest", "press UIPopup OnBtnConfirm", "frames 60", "back", "tap", "frames 300");
+			Assert.Contains("Scene1 [texture PROLOGUE_1]", game.Screen);
+		}
 	}
 }

@@ -59,6 +59,9 @@ namespace Firebase
 		}
 		static TaskCompletionSource s_Held;
 
+		/// <summary>Set by a test: every call of the HTTP functions then fails as a missing page.</summary>
+		public static bool RefuseFunctions { get; set; }
+
 		/// <summary>Added to this machine's clock wherever the server tells the time.</summary>
 		public static TimeSpan ClockOffset { get; set; }
 
@@ -94,13 +97,13 @@ namespace Firebase
 
 		/// <summary>
 		/// The HTTP functions, for the WWW stand-in's POSTs: https://cloud-functions.example/getServerTime
-		/// and .../getAllUserData (form field UUID). False for any other URL.
+		/// and .../getAllUserData (form field UUID). False for any other URL, and while RefuseFunctions is set.
 		/// </summary>
 		public static bool TryCallFunction(string url, IDictionary<string, string> form, out string body)
 		{
 			body = null;
 			Uri uri;
-			if (Uri.TryCreate(url, UriKind.Absolute, out uri) == false || string.Equals(uri.Host, kFUNCTIONS_HOST, StringComparison.OrdinalIgnoreCase) == false)
+			if (Uri.TryCreate(url, UriKind.Absolute, out uri) == false || string.Equals(uri.Host, kFUNCTIONS_HOST, StringComparison.OrdinalIgnoreCase) == false || RefuseFunctions)
 				return false;
 
 			switch (uri.AbsolutePath.Trim('/'))
