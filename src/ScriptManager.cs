@@ -441,6 +441,8 @@ public sealed class ScriptManager : SingletonGameObject<ScriptManager>
             m_State = episode.SCRIPT_TYPE == 0 ? kSTATE.Talk : kSTATE.ChoiceTalk;
         }
 
+        kSTATE resumeState = m_State;
+
         string bgm = string.Empty;
         string bg = string.Empty;
 
@@ -478,8 +480,9 @@ public sealed class ScriptManager : SingletonGameObject<ScriptManager>
                 continue;
             }
 
-            // Applies the same ChoiceTalk to Talk fall-back as MoveToNext while replaying, so a
-            // resume inside a choice branch ends in the same state live play would reach.
+            // Applies the same ChoiceTalk to Talk fall-back as MoveToNext while replaying. The replay
+            // walks every branch, not only the one taken, so the resumed entry takes back the state
+            // set for it above.
             if(m_State == kSTATE.ChoiceTalk)
             {
                 EPISODE_DATA prevData = GetEpisodeData(loop - 1);
@@ -572,6 +575,8 @@ public sealed class ScriptManager : SingletonGameObject<ScriptManager>
 
             if (loop == m_nIndex)
             {
+                m_State = resumeState;
+
                 // The line's reward was counted when it was shown and saved with it, so it is only shown.
                 UpdateTalkBox(value.NAME_CODE, SingletonObject<DataManager>.Instance.GetEpisodeRewardData(value.REWARD_GROUP), value.SELECT_CODE, value.TIME, value.HINT);
                 UpdateBG(bg);

@@ -109,6 +109,29 @@ namespace GameTests
 			Assert.Equal(11, (int)user["STATUS"]["190003"]);
 		}
 
+		/// <summary>
+		/// The first Sunday's graded event (EP_SUNDAY_01) saved on the first answer's line (5) and gone
+		/// on from after a restart: as played straight through, the next tap skips the other answers'
+		/// lines (6, 7) and goes on at line 8.
+		/// </summary>
+		[Fact]
+		public void AnEpisodeSavedInsideAChoiceBranchGoesOnPastTheOtherBranches()
+		{
+			var game = GameSession.InLobby(("DAYS", 7), ("DAY_OF_TIME", 1));
+			game.Run("press UILobby OnBtnMap", "frames 60", "press UILetter OnBtnGo", "frames 10", "press UIPopup OnBtnConfirm", "frames 200");
+			game.TapUntil(() => game.Screen.Contains("UIChoiceSlot"));
+			game.Run("frames 120", "end UIChoiceSlot EndShowAnimation", "press UIChoiceSlot#1 OnBtn", "frames 120");
+			Assert.Equal(5, ScriptManager.Instance.GetCurrentIndex());
+			game.Run("focus off");
+
+			game.Start();
+			game.Run(GameSession.kRETURN);
+			game.Run("press UILobby OnBtnMap", "frames 150", "seconds 30");
+			Assert.Equal(5, ScriptManager.Instance.GetCurrentIndex());
+			game.Run("tap", "frames 2");
+			Assert.Equal(8, ScriptManager.Instance.GetCurrentIndex());
+		}
+
 		[Theory]
 		[InlineData(0)]
 		[InlineData(1)]
