@@ -1282,6 +1282,13 @@ public sealed class ScriptManager : SingletonGameObject<ScriptManager>
             UpdateScreenEffect(value.SCREEN_EFFECT, value.SCREEN_EFFECT_TIME);
             UpdateTalkBox(value.NAME_CODE, rewardItem, value.SELECT_CODE, value.TIME, value.HINT);
 
+            // A choice whose ending options were all filtered out has started the ending instead;
+            // the rest of this entry is not drawn over it.
+            if (GetEpisodeData(m_nIndex) != value)
+            {
+                return true;
+            }
+
             UtilManager.Instance.Vibrator((long)(value.VIB * 1000f));
 
             if (string.Equals(value.BGM, "1"))

@@ -49,5 +49,17 @@ namespace GameTests
 			GameSession.InLobby(("ITEM/" + _char, _appeal), ("STATUS/190001", 60), ("ASSESS_GOOD", 3));
 			Assert.Equal(_ending, DataManager.Instance.GetEndingDirectionData(kENDING_TYPE.CharInherent, _char).INDEX);
 		}
+
+		[Fact]
+		public void WithEveryEndingChoiceLeftOutTheCommonEndingStartsWithoutTheChoiceLine()
+		{
+			// neither Elliot nor Cedric reaches an ending of his own, so Arieta's ending 3 starts on the choice line
+			var game = GameSession.InLobby(("DAYS", 60), ("DAY_OF_TIME", 4));
+			game.Run("press UILobby OnBtnMap", "frames 60");
+			game.TapUntil(() => ScriptManager.Instance.GetCurrentFileName() == "EP_ENDING_03");
+			Assert.Equal(1, ScriptManager.Instance.GetCurrentIndex());
+			Assert.Contains("m_Texture [texture BG_Night_Balcony]", game.Screen);
+			Assert.DoesNotContain("UICharacter", game.Screen);
+		}
 	}
 }
