@@ -4,6 +4,7 @@ using UnityEngine;
 public sealed class TapjoyManager : Bratara.SingletonGameObject<TapjoyManager>
 {
     TJPlacement m_Placement;
+    int m_nSpendBalance;
 
     public override void DisposeObject()
     {
@@ -127,10 +128,9 @@ public sealed class TapjoyManager : Bratara.SingletonGameObject<TapjoyManager>
         if (balance <= 0)
             return;
 
-        // 캐시지급후 포인트 정리
+        // 포인트 정리후 캐시지급
+        m_nSpendBalance = balance;
         Tapjoy.SpendCurrency(balance);
-
-        NetworkManager.Instance.ReqExchangeAdPointToCash("Tapjoy", balance);
     }
 
     // Callback method that handles when user currency balance response is received is failed.
@@ -141,6 +141,7 @@ public sealed class TapjoyManager : Bratara.SingletonGameObject<TapjoyManager>
     // Callback method that handles when user currency balance is spent.
     public void HandleSpendCurrencyResponse(string currencyName, int balance)
     {
+        NetworkManager.Instance.ReqExchangeAdPointToCash("Tapjoy", m_nSpendBalance);
     }
 
     // Callback method that handles when user currency balance is spent is failed.

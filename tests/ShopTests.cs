@@ -60,6 +60,23 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void OfferwallPointsBecomeRubiesOnlyWhenTheyAreSpent()
+		{
+			var game = GameSession.InLobby();
+			TapjoyUnity.Tapjoy.StandInPoints = 30;
+			TapjoyUnity.Tapjoy.StandInRefusesSpend = true;
+
+			// Free tab, second slot: the Tapjoy offerwall (810007); closing it reports the points
+			game.Run("press UIAsset OnBtnBuyCash", "press UIShopTab#3 OnBtn", "press UIShopSlot#2 OnBtnPurchase", "frames 30");
+			Assert.Empty(MailRewards(game, kMAIL_TYPE.Fyber));
+
+			TapjoyUnity.Tapjoy.StandInRefusesSpend = false;
+			game.Run("press UIShopSlot#2 OnBtnPurchase", "frames 30");
+			Assert.Equal(new[] { "110002x30" }, MailRewards(game, kMAIL_TYPE.Fyber));
+			Assert.Equal(0, TapjoyUnity.Tapjoy.StandInPoints);
+		}
+
+		[Fact]
 		public void CouponIsRefusedWhenMalformedUnknownOutOfDateUsedOrTaken()
 		{
 			var game = GameSession.InLobby();

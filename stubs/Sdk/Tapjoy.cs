@@ -8,6 +8,9 @@ namespace TapjoyUnity
 		/// <summary>Stand-in switch for tests: the points balance the offerwall reports (default 0); spending reduces it.</summary>
 		public static int StandInPoints = 0;
 
+		/// <summary>Stand-in switch for tests: every spend then fails (default false).</summary>
+		public static bool StandInRefusesSpend = false;
+
 		const string kCURRENCY_NAME = "Points";
 
 		public delegate void OnGetCurrencyBalanceResponseHandler(string currencyName, int balance);
@@ -28,7 +31,7 @@ namespace TapjoyUnity
 		{
 			UnityEngine.StandIn.Resetting += () =>
 			{
-				StandInPoints = 0; IsConnected = false;
+				StandInPoints = 0; StandInRefusesSpend = false; IsConnected = false;
 				OnGetCurrencyBalanceResponse = null; OnGetCurrencyBalanceResponseFailure = null;
 				OnSpendCurrencyResponse = null; OnSpendCurrencyResponseFailure = null;
 			};
@@ -59,6 +62,11 @@ namespace TapjoyUnity
 				if (IsConnected == false)
 				{
 					OnSpendCurrencyResponseFailure?.Invoke("Tapjoy is not connected");
+					return;
+				}
+				if (StandInRefusesSpend)
+				{
+					OnSpendCurrencyResponseFailure?.Invoke("Spend refused");
 					return;
 				}
 				if (amount > StandInPoints)
