@@ -110,6 +110,24 @@ namespace GameTests
 		}
 
 		/// <summary>
+		/// Day 5 night (EP_MAIN_003) with both cat events done, saved on line 2 and gone on from after a
+		/// restart: as played straight through, the next tap shows the cats' line 3, not line 5.
+		/// </summary>
+		[Fact]
+		public void AMainEventSavedBeforeItsSubEventLinesTakesTheirBranchAfterARestart()
+		{
+			var game = GameSession.InLobby(("DAYS", 5), ("DAY_OF_TIME", 4), ("COMPLETE_EPISODE/2001", 1), ("COMPLETE_EPISODE/2002", 1));
+			game.Run("press UILobby OnBtnMap", "frames 150");
+			game.TapUntil(() => ScriptManager.Instance.GetCurrentIndex() == 2);
+			game.Run("focus off");
+
+			game.Start();
+			game.Run(GameSession.kRETURN);
+			game.Run("press UILobby OnBtnMap", "frames 150", "seconds 30", "tap", "frames 2");
+			Assert.Equal(3, ScriptManager.Instance.GetCurrentIndex());
+		}
+
+		/// <summary>
 		/// The first Sunday's graded event (EP_SUNDAY_01) saved on the first answer's line (5) and gone
 		/// on from after a restart: as played straight through, the next tap skips the other answers'
 		/// lines (6, 7) and goes on at line 8.
