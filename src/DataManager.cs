@@ -1461,7 +1461,7 @@ public sealed class DataManager : SingletonObject<DataManager>
             return true;
         }
 
-        if(_data.DAYS < Date.DAYS)
+        if(_data.ROUND == Round && _data.DAYS < Date.DAYS)
         {
             return true;
         }
