@@ -183,11 +183,11 @@ public sealed class SpriteManager : SingletonObject<SpriteManager>
 	{
 		_spr.spriteName = "Album_Char_" + _charCode;
 
-		// This disable is overridden, because the sprite is enabled again below whether or not the
-		// name was found.
+		// A name the atlas lacks hides the sprite.
 		if(null == _spr.GetAtlasSprite())
 		{
 			_spr.enabled = false;
+			return;
 		}
 
 		_spr.MakePixelPerfect ();
@@ -205,6 +205,7 @@ public sealed class SpriteManager : SingletonObject<SpriteManager>
 		if (null == _spr.GetAtlasSprite())
 		{
 			_spr.enabled = false;
+			return;
 		}
 		if (_makePixelPerfect)
 		{
