@@ -13,6 +13,14 @@ public sealed class TapjoyManager : Bratara.SingletonGameObject<TapjoyManager>
         Tapjoy.OnSpendCurrencyResponse -= HandleSpendCurrencyResponse;
         Tapjoy.OnSpendCurrencyResponseFailure -= HandleSpendCurrencyResponseFailure;
 
+        TJPlacement.OnRequestSuccess -= HandlePlacementRequestSuccess;
+        TJPlacement.OnRequestFailure -= HandlePlacementRequestFailure;
+        TJPlacement.OnContentReady -= HandlePlacementContentReady;
+        TJPlacement.OnContentShow -= HandlePlacementContentShow;
+        TJPlacement.OnContentDismiss -= HandlePlacementContentDismiss;
+        TJPlacement.OnPurchaseRequest -= HandleOnPurchaseRequest;
+        TJPlacement.OnRewardRequest -= HandleOnRewardRequest;
+
         Object.DestroyImmediate(CacheGameObject);
     }
 
