@@ -185,7 +185,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
             return;
         }
 
-        DateTime time = SingletonObject<UtilManager>.Instance.ParseToLocalTime(ServerTime);
+        DateTime time = SingletonObject<UtilManager>.Instance.ParseToLocalTime(GetCurrentUTCTime());
 
         FBSetDBPacket packet = new FBSetDBPacket(ResError, _callback);
         packet.AddPath(Constants.kROOT_USERS);
