@@ -158,6 +158,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
             SingletonObject<DataManager>.Instance.AddMail(mailData);
 
             SingletonObject<DataManager>.Instance.UserData.ATTENDANCE_DT = epoch;
+            SingletonObject<DataManager>.Instance.UserData.AD_VIEW_COUNT = 0;
             
             _callback.Invoke();
         });
