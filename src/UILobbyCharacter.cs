@@ -136,14 +136,23 @@ public sealed class UILobbyCharacter : H5Layer
                 m_RootOfTouchPanel.SetActive(false);
                 break;
             case kNOTIFY.RefreshClothes:
-                // This assumes Show has already created the character; it is null after Hide.
-                m_Character.UpdateUI(kCHAR_INDEX.Arieta, 1, 0);
+                // The character is null after Hide; the next Show dresses it anew.
+                if (m_Character != null)
+                {
+                    m_Character.UpdateUI(kCHAR_INDEX.Arieta, 1, 0);
+                }
                 break;
             case kNOTIFY.DefaultDepth:
-                m_Character.UpdateDepth(kDEFAULT_PANEL_DEPTH);
+                if (m_Character != null)
+                {
+                    m_Character.UpdateDepth(kDEFAULT_PANEL_DEPTH);
+                }
                 break;
             case kNOTIFY.TutorialDepth:
-                m_Character.UpdateDepth(kTUTORIAL_PANEL_DEPTH);
+                if (m_Character != null)
+                {
+                    m_Character.UpdateDepth(kTUTORIAL_PANEL_DEPTH);
+                }
                 break;
             case kNOTIFY.ShowTip:
                 UpdateTip();

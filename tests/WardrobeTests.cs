@@ -37,6 +37,27 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void RefusedSaveOfTheClothesRestartsToTheTitle()
+		{
+			// the map, opened and left first, has the restart tear the wardrobe down after the lobby character
+			var game = GameSession.InLobby(("ITEM/125203", 1), ("DAY_OF_TIME", 2));
+			game.Run("press UILobby OnBtnMap", "frames 120", "back", "frames 400");
+			game.Run("press UILobby OnBtnWearInventory", "press UIWardrobe OnBtnTop");
+			game.Run(Press<UIWardrobeSlot>("125203", "OnBtn"), "frames 2");
+			Firebase.Server.RefuseWrites = true;
+			try
+			{
+				game.Run("back", "frames 300");
+				Assert.Contains(GameSession.Text(900015), game.Screen);
+				game.Run("press UIPopup OnBtnConfirm", "frames 60");
+			}
+			finally { Firebase.Server.RefuseWrites = false; }
+
+			Assert.Empty(StandIn.Errors);
+			Assert.NotNull(GameSession.Layer<UITitle>());
+		}
+
+		[Fact]
 		public void ItemDearerThanTheRubiesOffersTheRubyShopAndBuysNothing()
 		{
 			var game = GameSession.InLobby();
