@@ -129,7 +129,7 @@ public class UINoticeSlot : Bratara.H5Object
         data.IMAGE_PATH = GetImageFilePath();
 
         // The JSON is written before the image, so an interrupted write can leave a record whose
-        // image file is missing, and LoadTexture will then throw.
+        // image file is missing; LoadTexture then finds no saved image and it is downloaded again.
         File.WriteAllText(GetFilePath(), JsonUtility.ToJson(data));
         File.WriteAllBytes(data.IMAGE_PATH, tex.EncodeToPNG());
     }
@@ -137,7 +137,7 @@ public class UINoticeSlot : Bratara.H5Object
     private bool LoadTexture()
     {
         string strFilePath = GetFilePath();
-        if (File.Exists(strFilePath) == false)
+        if (File.Exists(strFilePath) == false || File.Exists(GetImageFilePath()) == false)
         {
             // 파일이 없다
             return false;

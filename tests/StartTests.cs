@@ -44,6 +44,22 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void NoticeImageLostFromItsSaveIsDownloadedAgainAndTheStartGoesOn()
+		{
+			var game = new GameSession();
+			game.Run("frames 5", "logo", "frames 30", "press UITitle OnBtnSignInGuest", "press UIPopup OnBtnConfirm", "frames 60");
+			string image = System.IO.Path.Combine(game.PersistentPath, "NOTICE_1_IMAGE");
+			System.IO.File.Delete(image);
+
+			game.Start();
+			game.Run("frames 5", "logo", "frames 60");
+			Assert.Empty(StandIn.Errors);
+			Assert.True(System.IO.File.Exists(image));
+			game.Run("back", "tap", "frames 300");
+			Assert.NotNull(GameSession.Layer<UIPrologue>());
+		}
+
+		[Fact]
 		public void BackKeyOnTheTitleAsksToQuitAndConfirmEndsTheProgram()
 		{
 			var game = new GameSession();
