@@ -213,7 +213,7 @@ public sealed class UIMap : H5Layer
     
     private void ShowMap1()
     {
-        m_RootOfPlaceButton.SetActive(false);
+        DisposePlaceSlot();
         
 
         UIAsset asset               = GameManager.Instance.GetObject<UIAsset>();
@@ -237,7 +237,7 @@ public sealed class UIMap : H5Layer
 
     private void ShowMap2()
     {
-        m_RootOfPlaceButton.SetActive(false);
+        DisposePlaceSlot();
 
 
         UIAsset asset               = GameManager.Instance.GetObject<UIAsset>();

@@ -31,5 +31,19 @@ namespace GameTests
 			Assert.Equal(3, (int)game.User["DAY_OF_TIME"]);
 			Assert.NotNull(game.User["COMPLETE_EPISODE"]["4001"]);
 		}
+
+		[Fact]
+		public void TheFestivalPlacesLeaveWithTheFestivalMap()
+		{
+			// day 6 opens on the festival map and its two places
+			var game = GameSession.InLobby(("DAYS", 6), ("DAY_OF_TIME", 2));
+			game.Run("press UILobby OnBtnMap", "frames 120");
+			Assert.Contains("m_Label \"" + GameSession.Text(700501) + "\"", game.Screen);
+
+			GameSession.Layer<UIMap>().Notify(UIMap.kNOTIFY.ShowMap1);
+			game.Run("frames 2", "press UIMap OnBtnAcademy", "frames 10");
+			Assert.Contains("m_Label \"" + GameSession.Text(700201) + "\"", game.Screen);
+			Assert.DoesNotContain("m_Label \"" + GameSession.Text(700501) + "\"", game.Screen);
+		}
 	}
 }
