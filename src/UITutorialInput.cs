@@ -103,9 +103,9 @@ public sealed class UITutorialInput : H5Layer
         // Taps are ignored while a fade is showing.
         if (SingletonGameObject<GameManager>.Instance.IsActive<UIFade>()) return;
 
-        var button = m_SelectedObject.GetComponent<UIButton>();
-        // If the tap hits something that is not a button, or the cursor itself, the search runs
-        // again.
+        var button = m_SelectedObject == null ? null : m_SelectedObject.GetComponent<UIButton>();
+        // If the search found nothing, or the tap hits something that is not a button, or the
+        // cursor itself, the search runs again.
         if (button == null || m_SelectedObject == m_TransOfCursor.gameObject)
         {
             UpdateUI(m_nX, m_nY, m_fDelay);

@@ -29,8 +29,10 @@ namespace GameTests
 			game.TapUntil(() => Stage == 1);
 			Assert.Equal(1, (int)game.User["TUTORIAL"]);
 
-			// Mail: the lobby's mail button, the tutorial mail's [받기] grants the sweet, [삭제] closes the mail
-			game.TapUntil(() => Line == 2);
+			// Mail: the lobby's mail button (pressed before its search has found it, the pointer searches
+			// again), the tutorial mail's [받기] grants the sweet, [삭제] closes the mail
+			for (int i = 0; i < 60 && Line != 2; i++) game.Run("tap", "frames 2");
+			game.Run("press UITutorialInput OnBtn");
 			Point(game, 3);
 			Assert.NotNull(GameSession.Layer<UIMailPopup>());
 			Point(game, 4);
