@@ -62,6 +62,8 @@ public sealed class UIScreenEffect : H5Layer
 
                 //종료 시 바로 다음 스크립트 활성화
                 SingletonGameObject<ScriptManager>.Instance.Notify(ScriptManager.kNOTIFY.EndScreenEffect);
+                m_EffectType = kEFFECT.None;
+                Hide();
                 break;
         }
     }

@@ -54,7 +54,7 @@ namespace GameTests
 		/// <summary>
 		/// Day 1 night (EP_MAIN_002): lines 4-7 need charm on top, the blue blouse worn, a herb tea
 		/// held and Elliot at appeal level 2; line 9 stops the episode without a tea-party invitation.
-		/// Each line types out in full as written.
+		/// Each line types out in full as written; a tap ends line 2's shaking at once.
 		/// </summary>
 		[Theory]
 		[InlineData(false, new[] { 1, 2, 3, 8 })]
@@ -69,6 +69,11 @@ namespace GameTests
 			var shown = new List<int>();
 			while (ScriptManager.Instance.IsPlay())
 			{
+				if (ScriptManager.Instance.GetCurrentIndex() == 2)
+				{
+					game.Run("tap");
+					Assert.DoesNotContain("UIScreenEffect", game.Screen);
+				}
 				game.Run("seconds 30");
 				int index = ScriptManager.Instance.GetCurrentIndex();
 				string script = ScriptManager.Instance.GetScript(index);
