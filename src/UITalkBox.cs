@@ -995,9 +995,11 @@ public sealed class UITalkBox : H5Layer
             return m_nTypingPos;
         }
 
-        // Example: '[' at 10 reads 11 to 16, nMaxPos is 17, and 18 is returned; MoveToIndex copies
-        // 10 to 18 inclusive, covering "[rrggbbaa" up to the ninth character.
-        return nMaxPos + 1;
+        // The tag closes right after the six digits, or two further on with an alpha: '[' at 10
+        // gives the ']' at 17 for "[rrggbb]" or 19 for "[rrggbbaa]", and MoveToIndex copies
+        // through it; anything else is no colour tag.
+        int nClosePos = System.Array.IndexOf(m_arrStringChar, ']', nMaxPos);
+        return (nClosePos == nMaxPos || nClosePos == nMaxPos + 2) ? nClosePos : m_nTypingPos;
     }
 
     private int CheckBBCodeCloseSymbol()

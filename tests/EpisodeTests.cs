@@ -54,7 +54,8 @@ namespace GameTests
 		/// <summary>
 		/// Day 1 night (EP_MAIN_002): lines 4-7 need charm on top, the blue blouse worn, a herb tea
 		/// held and Elliot at appeal level 2; line 9 stops the episode without a tea-party invitation.
-		/// Each line types out in full as written; a tap ends line 2's shaking at once.
+		/// Each line types out in full as written, a colour tag in one step; a tap ends line 2's
+		/// shaking at once.
 		/// </summary>
 		[Theory]
 		[InlineData(false, new[] { 1, 2, 3, 8 })]
@@ -74,7 +75,11 @@ namespace GameTests
 					game.Run("tap");
 					Assert.DoesNotContain("UIScreenEffect", game.Screen);
 				}
-				game.Run("seconds 30");
+				for (int step = 0; step < 120; step++)
+				{
+					game.Run("seconds 0.25");
+					Assert.Equal(Talk(game).Split('[').Length, Talk(game).Split(']').Length);
+				}
 				int index = ScriptManager.Instance.GetCurrentIndex();
 				string script = ScriptManager.Instance.GetScript(index);
 				if (index == 3) script = string.Format(script, GameSession.Text(120002));
