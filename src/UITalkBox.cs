@@ -960,8 +960,7 @@ public sealed class UITalkBox : H5Layer
     private int CheckBBCodeOpenSymbol()
     {
         int nLen = m_arrStringChar.Length;
-        // Checks the six characters after '[' for hex digits; the range 48..59 also admits ':' and
-        // ';'.
+        // Checks the six characters after '[' for hex digits.
         int nStartPos = m_nTypingPos + 1;
         int nMaxPos = nStartPos + 6;
 
@@ -977,7 +976,7 @@ public sealed class UITalkBox : H5Layer
 
             InputChar = m_arrStringChar[i];
             nChar = InputChar;
-            if (48 <= nChar && nChar <= 59)
+            if (48 <= nChar && nChar <= 57)
             {
                 continue;
             }
