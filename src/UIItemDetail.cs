@@ -133,10 +133,12 @@ public sealed class UIItemDetail : H5Layer
         UpdateCommon();
 
         m_LabelOfAbility.text = DataManager.Instance.GetStyleItemStatusDesc(m_StyleItemData);
+        m_LabelOfAbility.enabled = true;
 
         // Description text ids are the item code times ten, e.g. item 3001 reads text 30010.
         int descCode = m_StyleItemData.ITEM_CODE * 10;
         m_LabelOfDesc.text = TextManager.Instance.GetText(descCode);
+        m_LabelOfDesc.enabled = true;
 
         CLOTHES_DATA clothesData = DataManager.Instance.GetClothesData(m_StyleItemData.ITEM_CODE);
         // Dyeing shows only for clothes with a nonzero DYEING flag.
