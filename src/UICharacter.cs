@@ -433,9 +433,9 @@ public sealed class UICharacter : H5Layer
         }
         else if(m_EffectType != kEFFECT.ZoomIn)
         {
-            // Both fades start from alpha 0, so a FadeOut panel is invisible from its first frame
-            // and Update never shows it fading. ZoomIn keeps the current alpha.
-            m_Panel.alpha = 0f;
+            // Each fade starts where Update begins it: FadeIn at alpha 0, FadeOut at 1. ZoomIn
+            // keeps the current alpha.
+            m_Panel.alpha = m_EffectType == kEFFECT.FadeOut ? 1f : 0f;
         }
 
         // The elapsed time and the scale are reset on every update. A new line therefore restarts
