@@ -223,7 +223,8 @@ public sealed class UICharacter : H5Layer
     public void UpdateUI(kCHAR_INDEX _charIndex ,int _body = 1, int _face = 0)
     {
         // This overload only handles the body and face. It clears the mask and emoji and leaves
-        // position and effect as they are. The mask atlas is not reassigned here.
+        // position and effect as they are. The atlases change with the character as in the other
+        // overload.
         int _code = (int)_charIndex;
         if (_code == 0) { Hide(); return; }                                              //업데이트할 캐릭터가 업는 경우 비활성화
 
@@ -235,6 +236,7 @@ public sealed class UICharacter : H5Layer
             UIAtlas charAtlas = SingletonObject<SpriteManager>.Instance.GetCharacterAtlas(m_nCurrentCharCode);
             m_SpriteChar.atlas = charAtlas;
             m_SpriteFace.atlas = charAtlas;
+            m_SpriteOfMask.atlas = charAtlas;
         }
 
         UpdateBody(_body);                                                              //캐릭터 몸 update
