@@ -14,6 +14,7 @@ public class UINetworkProgress : Bratara.H5Layer
     public override void DisposeObject()
     {
         Bratara.SingletonGameObject<Bratara.FirebaseManager>.Instance.SetOnConnectedDB(null);
+        Bratara.SingletonGameObject<Bratara.DownloadManager>.Instance.SetOnConnected(null);
     }
 
     private void Update()
