@@ -137,6 +137,7 @@ public sealed class UIQuestRefreshPopup : H5Layer
         SingletonObject<NetworkManager>.Instance.ReqChangeQuestWithRuby(data.INDEX, () =>
             {
                 SingletonGameObject<SoundManager>.Instance.PlayEffect(kBUNDLE.Sound, kSOUND_EFFECT.Sound04_Purchase);
+                SingletonObject<AnalyticsManager>.Instance.LogEvent(kTRACKING_NAME.Change_Quest_Use_Ruby);
                 Refresh();
             });
 
@@ -144,10 +145,6 @@ public sealed class UIQuestRefreshPopup : H5Layer
 
     void Refresh()
     {//begin of Refresh
-
-        // This event is logged for both the ad and the cash path, since both callbacks end in
-        // Refresh.
-        SingletonObject<AnalyticsManager>.Instance.LogEvent(kTRACKING_NAME.Change_Quest_Use_Ruby);
 
         // The popup is popped before notifying so UIQuest refreshes with this layer already gone.
         OnEscapeEvent();
