@@ -49,7 +49,8 @@ public sealed class UILetterCondition : H5Object
 
 	public void UpdateClothesUI (kSTYLE_TYPE _type, int _itemCode)
 	{
-		// An empty clothes slot never calls Show, so the owning list may drop it.
+		// An empty clothes slot skips Show; the pool hands it out active, so the letter keeps it as an
+		// empty cell.
 		if (UpdateCommon (_itemCode) == false) {
 			m_RootOfItem.SetActive (true);
 			m_RootOfStatus.SetActive (false);
@@ -84,8 +85,8 @@ public sealed class UILetterCondition : H5Object
 	}
 
 	/// <summary>
-	/// True only for a clothes slot whose piece is worn. Status slots and empty slots always give
-	/// false.
+	/// True for a clothes slot whose piece is worn, or an empty one, which asks for no piece.
+	/// Status slots always give false.
 	/// </summary>
 	public bool CheckCondition()
 	{
