@@ -36,12 +36,12 @@ public sealed class AdPopCornManager : Bratara.SingletonGameObject<AdPopCornMana
 
     public void initialization()
     {
-        string appkey = Bratara.FirebaseManager.Instance.GetUUID();
+        string userId = Bratara.FirebaseManager.Instance.GetUUID();
 
         IgaworksUnityPluginAOS.InitPlugin();
 
         // AppsFlyer or Adbrix 사용 시 설정 가능한 Option
-        IgaworksUnityPluginAOS.Common.setUserId(appkey);
+        IgaworksUnityPluginAOS.Common.setUserId(userId);
 
         // 앱실행 시점에 Adpopcorn Event Listener 설정
         // (하기 미호출시 오퍼월 동작이 원활하지 않을 수 있습니다.)

@@ -24,9 +24,9 @@ public sealed class CharacterConstants : ScriptableObject
     /// </summary>
     public Vector2 GetFacePos(int _code)
     {
-        var temp = m_ListOfFacePos.Find(_list =>
+        var temp = m_ListOfFacePos.Find(_data =>
         {
-            return _list.CODE == _code;
+            return _data.CODE == _code;
         });
 
         if (temp == null)
@@ -40,9 +40,9 @@ public sealed class CharacterConstants : ScriptableObject
     /// </summary>
     public Vector2 GetMaskPos(int _code)
     {
-        var temp = m_ListOfMaskPos.Find(_list =>
+        var temp = m_ListOfMaskPos.Find(_data =>
         {
-            return _list.CODE == _code;
+            return _data.CODE == _code;
         });
 
         if (temp == null)

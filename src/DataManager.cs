@@ -352,7 +352,7 @@ public sealed class DataManager : SingletonObject<DataManager>
                 m_DateData.MONTH = 8;
                 m_DateData.DAY = 30;
                 m_DateData.DAYS = days;
-                m_DateData.DAY_OF_THE_WEEK = 6; // 일요일
+                m_DateData.DAY_OF_THE_WEEK = (int)kDAY_OF_THE_WEEK.Sunday; // 일요일
                 m_DateData.TIME = UserData.DAY_OF_TIME;
             }
             else
@@ -1242,8 +1242,8 @@ public sealed class DataManager : SingletonObject<DataManager>
 
             // Only the keys matter here. The values act as presence flags, and null means the
             // entry is absent.
-            string json = enumerator.Current.Key.ToString();
-            m_UserData.SELECT.Add(int.Parse(json));
+            string key = enumerator.Current.Key;
+            m_UserData.SELECT.Add(int.Parse(key));
         }
     }
 
@@ -1262,8 +1262,8 @@ public sealed class DataManager : SingletonObject<DataManager>
                 continue;
             }
 
-            string json = enumerator.Current.Key.ToString();
-            m_UserData.CHOICE.Add(int.Parse(json));
+            string key = enumerator.Current.Key;
+            m_UserData.CHOICE.Add(int.Parse(key));
         }
     }
 
@@ -1297,8 +1297,8 @@ public sealed class DataManager : SingletonObject<DataManager>
                     continue;
                 }
 
-                string json = enumerator.Current.Key.ToString();
-                m_UserData.FOLLOWING.CHOICE.Add(int.Parse(json));
+                string key = enumerator.Current.Key;
+                m_UserData.FOLLOWING.CHOICE.Add(int.Parse(key));
             }
         }
 
@@ -2056,12 +2056,11 @@ public sealed class DataManager : SingletonObject<DataManager>
     /// <returns></returns>
     public List<ITEM_DATA> GetUserWearItems()
     {
-        List <ITEM_DATA> UserClothes = m_UserData.ITEM.FindAll(delegate (ITEM_DATA itemData)
+        return m_UserData.ITEM.FindAll(delegate (ITEM_DATA itemData)
         {
             // Both regular and special wear count as clothes.
             return GetItemType(itemData.ITEM_CODE) == kITEM_TYPE.Wear || GetItemType(itemData.ITEM_CODE) == kITEM_TYPE.SpecialWear;
         });
-        return UserClothes;
     }
 
     /// <summary>
@@ -2070,13 +2069,12 @@ public sealed class DataManager : SingletonObject<DataManager>
     /// <returns></returns>
     public List<ITEM_DATA> GetUserUseItems()
     {
-        List<ITEM_DATA> UserItem = m_UserData.ITEM.FindAll(delegate (ITEM_DATA itemData)
+        return m_UserData.ITEM.FindAll(delegate (ITEM_DATA itemData)
         {
             // This type set must stay the same as the slot types in IsRemainInventorySlot, or the
             // slot counts will drift apart.
             return GetItemType(itemData.ITEM_CODE) == kITEM_TYPE.QuestItem || GetItemType(itemData.ITEM_CODE) == kITEM_TYPE.BonusItem || GetItemType(itemData.ITEM_CODE) == kITEM_TYPE.RandomBox;
         });
-        return UserItem;
     }
 
     /// <summary>
@@ -2085,11 +2083,10 @@ public sealed class DataManager : SingletonObject<DataManager>
     /// <returns></returns>
     public List<ITEM_DATA> GetUserDecoItems()
     {
-        List<ITEM_DATA> UserDecoItem = m_UserData.ITEM.FindAll(delegate (ITEM_DATA itemData)
+        return m_UserData.ITEM.FindAll(delegate (ITEM_DATA itemData)
         {
             return GetItemType(itemData.ITEM_CODE) == kITEM_TYPE.Deco;
         });
-        return UserDecoItem;
     }
 
     /// <summary>
@@ -2459,8 +2456,7 @@ public sealed class DataManager : SingletonObject<DataManager>
             }
 
             int randIndex = UnityEngine.Random.Range(0, selectList.Count);
-            NORMAL_DIRECTION_SEQ_DATA retData = selectList[randIndex];
-            return retData;
+            return selectList[randIndex];
         }
 
         return directionData;
@@ -2509,7 +2505,7 @@ public sealed class DataManager : SingletonObject<DataManager>
     public ENDING_DIRECTION_SEQ_DATA GetEndingDirectionData(kENDING_TYPE _type, int _charIndex)
     {
         // Type value 0 means no ending.
-        if((int)_type == 0)
+        if(_type == kENDING_TYPE.None)
         {
             return null;
         }
@@ -2768,8 +2764,8 @@ public sealed class DataManager : SingletonObject<DataManager>
     {
         // This takes the last row in file order, not the largest INDEX, and it throws if the table
         // is empty.
-        int lastIndex = m_ListOfInventoryData.Count;
-        INVENTORY_DATA lastData = m_ListOfInventoryData[lastIndex - 1];
+        int count = m_ListOfInventoryData.Count;
+        INVENTORY_DATA lastData = m_ListOfInventoryData[count - 1];
 
         return lastData.INDEX;
     }
@@ -3027,7 +3023,7 @@ public sealed class DataManager : SingletonObject<DataManager>
     public int GetEnterThePalaceGrade(int _scriptIndex)
 	{
         // 일요일만
-        if(!Date.IsSunday() || Date.TIME != 1)
+        if(!Date.IsSunday() || Date.TIME != (int)kDAY_OF_TIME.Morning)
 		{
             return 0;
 		}
@@ -3115,9 +3111,9 @@ public sealed class DataManager : SingletonObject<DataManager>
     /// <summary>
     /// 가장 우수한 스테이터스인지 확인
     /// </summary>
-    public bool IsHigherStatus(int _statueCode)
+    public bool IsHigherStatus(int _statusCode)
 	{
-        int status = GetStatusValue(_statueCode, true);
+        int status = GetStatusValue(_statusCode, true);
         // Ties count as highest, so two stats with the same top value both return true.
         for (int i = (int)kSTATUS.Intellect; i <= (int)kSTATUS.Mental; i++)
         {

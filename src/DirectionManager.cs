@@ -42,7 +42,7 @@ public sealed class DirectionManager : Bratara.SingletonGameObject<DirectionMana
 	{
 		var date = SingletonObject<DataManager>.Instance.Date;
 		if (!date.IsSunday()){ return false; }
-		if (date.TIME != 1){ return false; }
+		if (date.TIME != (int)kDAY_OF_TIME.Morning){ return false; }
 
         SingletonGameObject<GameManager>.Instance.Push<UILetter>(Constants.kPREFAB_UI_LETTER);
         return true;
@@ -73,7 +73,7 @@ public sealed class DirectionManager : Bratara.SingletonGameObject<DirectionMana
     {
         var date = SingletonObject<DataManager>.Instance.Date;
         if (!date.IsWeekday()) { return false; }
-        if (date.TIME != 1) { return false; }
+        if (date.TIME != (int)kDAY_OF_TIME.Morning) { return false; }
 
         var ui = SingletonGameObject<GameManager>.Instance.GetObject<UILobbyCharacter>();
         ui.Show();
@@ -98,7 +98,7 @@ public sealed class DirectionManager : Bratara.SingletonGameObject<DirectionMana
 	public bool PlayGoodNight()
 	{
 		var date = SingletonObject<DataManager>.Instance.Date;
-		if (date.TIME != 4) { return false; }
+		if (date.TIME != (int)kDAY_OF_TIME.Night) { return false; }
 
         var ui = SingletonGameObject<GameManager>.Instance.GetObject<UILobbyCharacter>();
         ui.Show();

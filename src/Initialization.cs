@@ -118,10 +118,9 @@ public sealed class Initialization : H5Object
 
 			// ---
 
-			DataManager dataManager = SingletonObject<DataManager>.Instance;
 			// Scripts are loaded before InitIAP and remote config, and InitIAP reads PRODUCT.json
 			// from the Scripts bundle set up in ReadyToStart.
-			dataManager.LoadScripts();
+			SingletonObject<DataManager>.Instance.LoadScripts();
 
 			InitIAP();
 

@@ -12,14 +12,14 @@ public sealed class MetapsManager : Bratara.SingletonGameObject<MetapsManager>
 
     public void initialization()
     {
-        string appkey = Bratara.FirebaseManager.Instance.GetUUID();
+        string userId = Bratara.FirebaseManager.Instance.GetUUID();
 
         // InitSDK가 두번 호출될 경우 이후 호출은 무시됩니다. 
         // key : 광고주별 별급받은 SDK연동 Key
         // debug : true(개발중), false(상용)
         // userId : 게임 고유의 userId (로그인 형태가 아닌 게임이면 IDFV나 IDFA사용)
         // gameObjectName : 이 구성을 추가한 객체 명.
-        Plugin.Instance.init(false, appkey, this.name);
+        Plugin.Instance.init(false, userId, this.name);
     }
 
     public override void Show()
@@ -58,7 +58,7 @@ public sealed class MetapsManager : Bratara.SingletonGameObject<MetapsManager>
         // 정보 갱신을 위해 상품 구입 요청
         // 상품아이디는 관리페이지를 통해 추가할 수 있으며,
         // 임의로 넘기는 구조로 구성될 수 있습니다.
-        Plugin.Instance.purchaseItem("960", (int)currency);
+        Plugin.Instance.purchaseItem("960", currency);
     }
 
     // 유저 보유포인트 조회 실패 시

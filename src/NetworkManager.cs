@@ -222,7 +222,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
 
             packet.AddPath(Constants.kROOT_USERS);
             packet.AddPathForUUID();
-            packet.AddValue((string)"MAIL/" + _data.MAIL_ID + "/OBTAIN_DT", epoch);
+            packet.AddValue("MAIL/" + _data.MAIL_ID + "/OBTAIN_DT", epoch);
             AddMailToPacket(packet, newMail);
 
             SingletonGameObject<FirebaseManager>.Instance.AddPacket(packet);
@@ -234,8 +234,8 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
             FBUpdateDBPacket packet = new FBUpdateDBPacket(ResError, _callback);
             packet.AddPath(Constants.kROOT_USERS);
             packet.AddPathForUUID();
-            packet.AddValue((string)"ITEM/" + _rewardData.ITEM_CODE, qty + _rewardData.QTY);
-            packet.AddValue((string)"MAIL/" + _data.MAIL_ID + "/OBTAIN_DT", epoch);
+            packet.AddValue("ITEM/" + _rewardData.ITEM_CODE, qty + _rewardData.QTY);
+            packet.AddValue("MAIL/" + _data.MAIL_ID + "/OBTAIN_DT", epoch);
 
             SingletonGameObject<FirebaseManager>.Instance.AddPacket(packet);
         }
@@ -259,7 +259,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
 
         packet.AddPath(Constants.kROOT_USERS);
         packet.AddPathForUUID();
-        packet.AddValue((string)"MAIL/" + _data.MAIL_ID + "/OBTAIN_DT", GetCurrentUTCTime());
+        packet.AddValue("MAIL/" + _data.MAIL_ID + "/OBTAIN_DT", GetCurrentUTCTime());
         packet.AddValue("LIMITED_HINT_STDT", epoch);        
         packet.AddValue("LIMITED_HINT_MIN", _data.LIMITED_MIN);
 
@@ -278,7 +278,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
         packet.AddPath(Constants.kROOT_USERS);
         packet.AddPathForUUID();
 
-        packet.AddValue((string)"MAIL/" + _data.MAIL_ID +"/OBTAIN_DT", GetCurrentUTCTime());
+        packet.AddValue("MAIL/" + _data.MAIL_ID +"/OBTAIN_DT", GetCurrentUTCTime());
 
         if(_data.REWARD != null)
         {
@@ -295,7 +295,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
                     continue;
                 }
 
-                packet.AddValue((string)"ITEM/" + rewardData.ITEM_CODE, qty + rewardData.QTY);
+                packet.AddValue("ITEM/" + rewardData.ITEM_CODE, qty + rewardData.QTY);
 
                 if (rewardData.ITEM_CODE == Constants.kITEM_CASH)
                 {
@@ -408,12 +408,12 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
     /// <param name="_questIndex"></param>
     public void ReqChangeQuestWithAd(int _questIndex, Action _callback)
     {
-        int count = SingletonObject<DataManager>.Instance.GetItemCount(999003);
+        int count = SingletonObject<DataManager>.Instance.GetItemCount(Constants.kLOG_QUEST_CHANGE_WITH_AD);
         long epoch = GetCurrentUTCTime();
 
         FBUpdateDBPacket packet = new FBUpdateDBPacket(ResError, () => 
         {
-            SingletonObject<DataManager>.Instance.AddItem(999003, 1);
+            SingletonObject<DataManager>.Instance.AddItem(Constants.kLOG_QUEST_CHANGE_WITH_AD, 1);
 
             MY_QUEST_DATA questData = SingletonObject<DataManager>.Instance.UserData.QUEST;
 
@@ -427,7 +427,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
         packet.AddPathForUUID();
         packet.AddValue("QUEST/QUEST_INDEX", _questIndex);
         packet.AddValue("QUEST/AD_VIEW_DT", epoch);
-        packet.AddValue((string)"ITEM/" + 999003, count + 1);
+        packet.AddValue("ITEM/" + Constants.kLOG_QUEST_CHANGE_WITH_AD, count + 1);
 
         SingletonGameObject<FirebaseManager>.Instance.AddPacket(packet);
     }
@@ -456,7 +456,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
         packet.AddPath(Constants.kROOT_USERS);
         packet.AddPathForUUID();
         packet.AddValue("QUEST/QUEST_INDEX", _questIndex);
-        packet.AddValue((string)"ITEM/" + Constants.kITEM_CASH, count - price);
+        packet.AddValue("ITEM/" + Constants.kITEM_CASH, count - price);
 
         AddLogToPacket(packet, kLOG.ChangeQuest, 0, price);
 
@@ -510,7 +510,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
         {
             int count = SingletonObject<DataManager>.Instance.GetItemCount(Constants.kITEM_CASH);
 
-            packet.AddValue((string)"ITEM/" + Constants.kITEM_CASH, count - _price);
+            packet.AddValue("ITEM/" + Constants.kITEM_CASH, count - _price);
             packet.AddValue("QUEST/USE_RUBY", _price);
             
             AddLogToPacket(packet, kLOG.QuestComplete, 0, _price);
@@ -545,12 +545,12 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
         packet.AddPath(Constants.kROOT_USERS);
         packet.AddPathForUUID();
 
-        packet.AddValue((string)"QUEST/STDT", 0);
-        packet.AddValue((string)"QUEST/AD_COUNT", 0);
-        packet.AddValue((string)"QUEST/AD_VIEW_DT", 0);
-        packet.AddValue((string)"QUEST/REDUCTION_COUNT", 0);
-        packet.AddValue((string)"QUEST/QUEST_INDEX", _nextIndex);
-        packet.AddValue((string)"QUEST/USE_RUBY", 0);
+        packet.AddValue("QUEST/STDT", 0);
+        packet.AddValue("QUEST/AD_COUNT", 0);
+        packet.AddValue("QUEST/AD_VIEW_DT", 0);
+        packet.AddValue("QUEST/REDUCTION_COUNT", 0);
+        packet.AddValue("QUEST/QUEST_INDEX", _nextIndex);
+        packet.AddValue("QUEST/USE_RUBY", 0);
 
         AddMailToPacket(packet, newMail);
 
@@ -689,7 +689,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
 
         foreach (int index in followingData.CHOICE)
         {
-            packet.AddValue((string)"CHOICE/" + index, GetCurrentUTCTime());
+            packet.AddValue("CHOICE/" + index, GetCurrentUTCTime());
         }
 
         foreach (ITEM_DATA data in followingData.REWARD)
@@ -725,7 +725,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
 
         if (0 != _episodeIndex)
         {
-            packet.AddValue((string)"COMPLETE_EPISODE/" + _episodeIndex, GetCurrentUTCTime());
+            packet.AddValue("COMPLETE_EPISODE/" + _episodeIndex, GetCurrentUTCTime());
         }
 
         AddMailToPacket(packet, newTutorialMail);
@@ -746,7 +746,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
             USER_DATA userData = SingletonObject<DataManager>.Instance.UserData;
 
             userData.DAYS = 1;
-            userData.DAY_OF_TIME = 1;
+            userData.DAY_OF_TIME = (int)kDAY_OF_TIME.Morning;
             userData.CHOICE.Clear();
             userData.STATUS.Clear();
 
@@ -789,7 +789,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
 
         // Initialize
         packet.AddValue("DAYS", 1);
-        packet.AddValue("DAY_OF_TIME", 1);
+        packet.AddValue("DAY_OF_TIME", (int)kDAY_OF_TIME.Morning);
         packet.AddValue("CHOICE", null);
         packet.AddValue("STATUS", null);
         packet.AddValue("FOLLOWING", null);
@@ -802,12 +802,12 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
 
         AddLogToPacket(packet, kLOG.EndingDT, 0, 0);
 
-        packet.AddValue((string)"ENDING/" + _index, SingletonObject<DataManager>.Instance.GetEndingCount(_index) + 1);
+        packet.AddValue("ENDING/" + _index, SingletonObject<DataManager>.Instance.GetEndingCount(_index) + 1);
         packet.AddValue("ROUND", SingletonObject<DataManager>.Instance.Round + 1);
 
         for(int i = 1; i < 11; ++i)
         {
-            packet.AddValue((string)"ITEM/" + i, 0);
+            packet.AddValue("ITEM/" + i, 0);
         }
 
         SingletonGameObject<FirebaseManager>.Instance.AddPacket(packet);
@@ -985,11 +985,11 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
 
         if (itemAttributeData != null)
         {
-            AddRewardToPacket(packet, 190001, itemAttributeData.USE_ARI_INTELLECT);
-            AddRewardToPacket(packet, 190002, itemAttributeData.USE_ARI_CHARM);
-            AddRewardToPacket(packet, 190003, itemAttributeData.USE_ARI_SOCIALITY);
-            AddRewardToPacket(packet, 190004, itemAttributeData.USE_ARI_SENSITIVITY);
-            AddRewardToPacket(packet, 190005, itemAttributeData.USE_ARI_MENTAL);
+            AddRewardToPacket(packet, (int)kSTATUS.Intellect, itemAttributeData.USE_ARI_INTELLECT);
+            AddRewardToPacket(packet, (int)kSTATUS.Charm, itemAttributeData.USE_ARI_CHARM);
+            AddRewardToPacket(packet, (int)kSTATUS.Sociality, itemAttributeData.USE_ARI_SOCIALITY);
+            AddRewardToPacket(packet, (int)kSTATUS.Sensitivity, itemAttributeData.USE_ARI_SENSITIVITY);
+            AddRewardToPacket(packet, (int)kSTATUS.Mental, itemAttributeData.USE_ARI_MENTAL);
         }
 
         SingletonGameObject<FirebaseManager>.Instance.AddPacket(packet);
@@ -1032,11 +1032,11 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
         for (int i = 0; i < count; ++i)
         {
             ITEM_DATA itemData = _data.REWARD[i];
-            string itemCode = string.Format("{0}/REWARD/{1}/ITEM_CODE", path, i);
-            string qty = string.Format("{0}/REWARD/{1}/QTY", path, i);
+            string itemCodePath = string.Format("{0}/REWARD/{1}/ITEM_CODE", path, i);
+            string qtyPath = string.Format("{0}/REWARD/{1}/QTY", path, i);
 
-            _packet.AddValue(itemCode, itemData.ITEM_CODE);
-            _packet.AddValue(qty, itemData.QTY);
+            _packet.AddValue(itemCodePath, itemData.ITEM_CODE);
+            _packet.AddValue(qtyPath, itemData.QTY);
         }
     }
     /// <summary>
@@ -1072,30 +1072,30 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
                 for (kSTATUS i = kSTATUS.Intellect; i <= kSTATUS.Mental; ++i)
                 {
                     int maxValue = SingletonObject<DataManager>.Instance.GetMaxStatus(i);
-                    int value = _packet.GetValue((string)"STATUS/" + (int)i, SingletonObject<DataManager>.Instance.GetStatusValue((int)i, false)) + _value;
+                    int value = _packet.GetValue("STATUS/" + (int)i, SingletonObject<DataManager>.Instance.GetStatusValue((int)i, false)) + _value;
                     value = Mathf.Max(0, value);
                     value = Mathf.Min(value, maxValue);
-                    _packet.AddValue((string)"STATUS/" + (int)i, value);
+                    _packet.AddValue("STATUS/" + (int)i, value);
                 }
             }
             else
             {
                 int maxValue = SingletonObject<DataManager>.Instance.GetMaxStatus(_code.Parse<kSTATUS>());
-                int value = _packet.GetValue((string)"STATUS/" + _code, SingletonObject<DataManager>.Instance.GetStatusValue(_code, false)) + _value;
+                int value = _packet.GetValue("STATUS/" + _code, SingletonObject<DataManager>.Instance.GetStatusValue(_code, false)) + _value;
                 value = Mathf.Max(0, value);
                 value = Mathf.Min(value, maxValue);
-                _packet.AddValue((string)"STATUS/" + _code, value);
+                _packet.AddValue("STATUS/" + _code, value);
             }
         }
         else if(_code <= Constants.kMAX_CHARACTER)
         {
-            int value = _packet.GetValue((string)"ITEM/" + _code, SingletonObject<DataManager>.Instance.GetItemCount(_code)) + _value;
-            _packet.AddValue((string)"ITEM/" + _code, Mathf.Max(0, value));
+            int value = _packet.GetValue("ITEM/" + _code, SingletonObject<DataManager>.Instance.GetItemCount(_code)) + _value;
+            _packet.AddValue("ITEM/" + _code, Mathf.Max(0, value));
         }
         else
         {
-            int value = _packet.GetValue((string)"ITEM/" + _code, SingletonObject<DataManager>.Instance.GetItemCount(_code)) + _value;
-            _packet.AddValue((string)"ITEM/" + _code, Mathf.Max(0, value));
+            int value = _packet.GetValue("ITEM/" + _code, SingletonObject<DataManager>.Instance.GetItemCount(_code)) + _value;
+            _packet.AddValue("ITEM/" + _code, Mathf.Max(0, value));
         }
     }
     /// <summary>
@@ -1246,12 +1246,12 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
 
         packet.AddPath(Constants.kROOT_USERS);
         packet.AddPathForUUID();
-        packet.AddValue((string)"ITEM/" + _itemCode, SingletonObject<DataManager>.Instance.GetItemCount(_itemCode) - 1);
+        packet.AddValue("ITEM/" + _itemCode, SingletonObject<DataManager>.Instance.GetItemCount(_itemCode) - 1);
 
         string characterPath = string.Format("CHARACTER/{0}", _charIndex);
         packet.AddValue(characterPath + "/DAY", SingletonObject<DataManager>.Instance.UserData.DAYS);
         packet.AddValue(characterPath + "/INDEX", _charIndex);
-        packet.AddValue((string)"ITEM/" + _charIndex, charAppeal + addAppeal);
+        packet.AddValue("ITEM/" + _charIndex, charAppeal + addAppeal);
 
         AddMailToPacket(packet, newMail);
 
@@ -1280,12 +1280,12 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
         packet.AddPathForUUID();
 
 
-        int itemCount = SingletonObject<DataManager>.Instance.GetItemCount((int)_itemCode);
+        int itemCount = SingletonObject<DataManager>.Instance.GetItemCount(_itemCode);
         int cashItemQty = SingletonObject<DataManager>.Instance.GetItemCount(Constants.kITEM_CASH);
 
 
-        packet.AddValue((string)"ITEM/" + Constants.kITEM_CASH, cashItemQty - _price);
-        packet.AddValue((string)"ITEM/" + _itemCode, itemCount + 1);
+        packet.AddValue("ITEM/" + Constants.kITEM_CASH, cashItemQty - _price);
+        packet.AddValue("ITEM/" + _itemCode, itemCount + 1);
 
         AddLogToPacket(packet, kLOG.BuyStyleItem, _itemCode, _price);
 
@@ -1315,8 +1315,8 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
         int itemCount = SingletonObject<DataManager>.Instance.GetItemCount(_itemCode);
         int cashItemQty = SingletonObject<DataManager>.Instance.GetItemCount(Constants.kITEM_CASH);
 
-        packet.AddValue((string)"ITEM/" + Constants.kITEM_CASH, cashItemQty + _price);
-        packet.AddValue((string)"ITEM/" + _itemCode, itemCount - 1);
+        packet.AddValue("ITEM/" + Constants.kITEM_CASH, cashItemQty + _price);
+        packet.AddValue("ITEM/" + _itemCode, itemCount - 1);
 
         AddLogToPacket(packet, kLOG.ObtainSellItem, _itemCode, _price);
 
@@ -1349,18 +1349,18 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
 
         packet.AddPath(Constants.kROOT_USERS);
         packet.AddPathForUUID();
-        packet.AddValue((string)"SELECT/" + _data.SELECT_CODE, GetCurrentUTCTime());
+        packet.AddValue("SELECT/" + _data.SELECT_CODE, GetCurrentUTCTime());
 
         if (_useTicket)
         {
             int count = SingletonObject<DataManager>.Instance.GetItemCount(Constants.kITEM_FREE_CHOICE);
-            packet.AddValue((string)"ITEM/" + Constants.kITEM_FREE_CHOICE, count - 1);
+            packet.AddValue("ITEM/" + Constants.kITEM_FREE_CHOICE, count - 1);
         }
         else
         {
             int count = SingletonObject<DataManager>.Instance.GetItemCount(Constants.kITEM_CASH);
 
-            packet.AddValue((string)"ITEM/" + Constants.kITEM_CASH, count - _data.PRICE);
+            packet.AddValue("ITEM/" + Constants.kITEM_CASH, count - _data.PRICE);
             AddLogToPacket(packet, kLOG.BuyChoice, _data.SELECT_CODE, _data.PRICE);
         }
 
@@ -1378,9 +1378,9 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
         packet.AddPathForUUID();
         packet.AddPath("LOUD_SPEAKER");
         packet.AddPath();
-        packet.AddValue((string)"NICK",     _nick);
-        packet.AddValue((string)"MESSAGE",  _message);
-        packet.AddValue((string)"USE_BBCODE", 0);
+        packet.AddValue("NICK",     _nick);
+        packet.AddValue("MESSAGE",  _message);
+        packet.AddValue("USE_BBCODE", 0);
 
         SingletonGameObject<FirebaseManager>.Instance.AddPacket(packet);
     }
@@ -1422,7 +1422,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
                 UIPopup popup = SingletonGameObject<GameManager>.Instance.GetObject<UIPopup>();
                 popup.UpdateUI(900019);
                 popup.UpdateCancelBtn(false, null, 0);
-                popup.UpdateConfirmBtn(true, null, 900001);
+                popup.UpdateConfirmBtn(true, null, Constants.kTEXT_CONFIRM);
                 popup.Show();
             }
         });
@@ -1492,7 +1492,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
 
         if (!_showAds)
         {
-            packet.AddValue((string)"ITEM/" + Constants.kITEM_CASH, count - _data.PRICE);
+            packet.AddValue("ITEM/" + Constants.kITEM_CASH, count - _data.PRICE);
             AddLogToPacket(packet, kLOG.ExtensionInventory, _data.INDEX, _data.PRICE);
         }
 
@@ -1576,9 +1576,9 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
         packet.AddPathForUUID();
 
         string root = "USED_COUPON_DATA/" + usedCouponData.Count;
-        packet.AddValue((string)root + "/DT", epoch);
-        packet.AddValue((string)root + "/CODE", _couponCode);
-        packet.AddValue((string)root + "/TYPE", _data.TYPE);
+        packet.AddValue(root + "/DT", epoch);
+        packet.AddValue(root + "/CODE", _couponCode);
+        packet.AddValue(root + "/TYPE", _data.TYPE);
         
         AddMailToPacket(packet, newMail);
 
@@ -1593,17 +1593,17 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
     {
         string countString = _couponCode.Substring(0, 4);
 
-        FBSetTransactionDBPacket packetA = new FBSetTransactionDBPacket("UUID", ResError, () =>
+        FBSetTransactionDBPacket packet = new FBSetTransactionDBPacket("UUID", ResError, () =>
         {
             ReqUseCouponTypeZero(_couponCode, _data);
         });
 
-        packetA.AddPath(Constants.kROOT_COUPON);
-        packetA.AddPath(countString);
-        packetA.AddPath(_couponCode);
-        packetA.SetValue(SingletonGameObject<FirebaseManager>.Instance.GetUUID());
+        packet.AddPath(Constants.kROOT_COUPON);
+        packet.AddPath(countString);
+        packet.AddPath(_couponCode);
+        packet.SetValue(SingletonGameObject<FirebaseManager>.Instance.GetUUID());
 
-        SingletonGameObject<FirebaseManager>.Instance.AddPacket(packetA);
+        SingletonGameObject<FirebaseManager>.Instance.AddPacket(packet);
     }
     #endregion
     /// <summary>
@@ -1613,13 +1613,13 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
     public void ReqRewardAdView(Action _callback)
     {
         int rewardQty = SingletonObject<DataManager>.Instance.ServerData.AD.REWARD_CASH;
-        int itemQty = SingletonObject<DataManager>.Instance.GetItemCount(999001);
+        int itemQty = SingletonObject<DataManager>.Instance.GetItemCount(Constants.kLOG_ITEM_AD_VIEW_COUNT);
         int cashItemQty = SingletonObject<DataManager>.Instance.GetItemCount(Constants.kITEM_CASH);
 
         FBUpdateDBPacket packet = new FBUpdateDBPacket(ResError, () =>
         {
             SingletonObject<DataManager>.Instance.UserData.AD_VIEW_COUNT++;
-            SingletonObject<DataManager>.Instance.AddItem(999001, 1);
+            SingletonObject<DataManager>.Instance.AddItem(Constants.kLOG_ITEM_AD_VIEW_COUNT, 1);
             SingletonObject<DataManager>.Instance.AddItem(Constants.kITEM_CASH, rewardQty);
 
             SingletonGameObject<GameManager>.Instance.Notify<UIAsset>(UIAsset.kNOTIFY.UpdateCash);
@@ -1630,8 +1630,8 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
         packet.AddPath(Constants.kROOT_USERS);
         packet.AddPathForUUID();
 
-        packet.AddValue((string)"ITEM/" + 999001, itemQty + 1);
-        packet.AddValue((string)"ITEM/" + Constants.kITEM_CASH, cashItemQty + rewardQty);
+        packet.AddValue("ITEM/" + Constants.kLOG_ITEM_AD_VIEW_COUNT, itemQty + 1);
+        packet.AddValue("ITEM/" + Constants.kITEM_CASH, cashItemQty + rewardQty);
         packet.AddValue("AD_VIEW_COUNT", SingletonObject<DataManager>.Instance.UserData.AD_VIEW_COUNT + 1);
 
         SingletonGameObject<FirebaseManager>.Instance.AddPacket(packet);
@@ -1759,8 +1759,8 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
 
         packet.AddPath(Constants.kROOT_USERS);
         packet.AddPathForUUID();
-        packet.AddValue((string)"ITEM/" + Constants.kITEM_DYEING_TICKET, count - 1);
-        packet.AddValue((string)"DYEING/" + _itemCode, GetCurrentUTCTime());
+        packet.AddValue("ITEM/" + Constants.kITEM_DYEING_TICKET, count - 1);
+        packet.AddValue("DYEING/" + _itemCode, GetCurrentUTCTime());
 
         SingletonGameObject<FirebaseManager>.Instance.AddPacket(packet);
     }
@@ -1782,7 +1782,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
 
         packet.AddPath(Constants.kROOT_USERS);
         packet.AddPathForUUID();
-        packet.AddValue((string)"ITEM/" + Constants.kITEM_HINT, count - 1);
+        packet.AddValue("ITEM/" + Constants.kITEM_HINT, count - 1);
         packet.AddValue("USE_CHAR_HINT", 1);
 
         SingletonGameObject<FirebaseManager>.Instance.AddPacket(packet);
@@ -1837,8 +1837,8 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
 
         packet.AddPath(Constants.kROOT_USERS);
         packet.AddPathForUUID();
-        packet.AddValue((string)"SHARED_ILLUSTRATION/" + _endingCode, GetCurrentUTCTime());
-        packet.AddValue((string)"ITEM/" + Constants.kITEM_CASH, count + reward);
+        packet.AddValue("SHARED_ILLUSTRATION/" + _endingCode, GetCurrentUTCTime());
+        packet.AddValue("ITEM/" + Constants.kITEM_CASH, count + reward);
 
         SingletonGameObject<FirebaseManager>.Instance.AddPacket(packet);
     }
@@ -2070,7 +2070,7 @@ public sealed class NetworkManager : SingletonObject<NetworkManager>
         {
             Initialization initialization = SingletonObject<UtilManager>.Instance.FindObject<Initialization>(kTAG.Initialization.ToString());
             initialization.RestartGame();
-        }, 900001);
+        }, Constants.kTEXT_CONFIRM);
         popup.Show();
     }
     /// <summary>

@@ -858,7 +858,7 @@ public sealed class ScriptManager : SingletonGameObject<ScriptManager>
                 // returning to the lobby or map, except on a Sunday morning, which starts from the
                 // lobby with the letter.
                 if (!m_bGiveUp && m_EventType != kEVENT_TYPE.Ending && !SingletonObject<DataManager>.Instance.IsBoutique() &&
-                    !(SingletonObject<DataManager>.Instance.Date.IsSunday() && SingletonObject<DataManager>.Instance.Date.TIME == 1))
+                    !(SingletonObject<DataManager>.Instance.Date.IsSunday() && SingletonObject<DataManager>.Instance.Date.TIME == (int)kDAY_OF_TIME.Morning))
                 {
                     var directionData = SingletonObject<DataManager>.Instance.GetMainDirectionData();
                     if (directionData != null)

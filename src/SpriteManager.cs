@@ -30,10 +30,10 @@ public sealed class SpriteManager : SingletonObject<SpriteManager>
 			{
 				switch (_itemCode)
 				{
-				case 125101: style = kSTYLE_TYPE.Hair; break;
-				case 125201: style = kSTYLE_TYPE.Top; break;
-				case 125301: style = kSTYLE_TYPE.Bottoms; break;
-				case 125401: style = kSTYLE_TYPE.Acc; break;
+				case Constants.kBASED_EQUIP_HAIR: style = kSTYLE_TYPE.Hair; break;
+				case Constants.kBASED_EQUIP_TOP: style = kSTYLE_TYPE.Top; break;
+				case Constants.kBASED_EQUIP_BOTTOMS: style = kSTYLE_TYPE.Bottoms; break;
+				case Constants.kBASED_EQUIP_ACC: style = kSTYLE_TYPE.Acc; break;
 				}
 			}
 

@@ -66,7 +66,7 @@ public sealed class TutorialManager : SingletonGameObject<TutorialManager>
     public bool IsTutorial()
     {
         // The tutorial counts as running while the stage is 3 (RoundOff) or below.
-        return (3 < SingletonObject<DataManager>.Instance.UserData.TUTORIAL) ? false : true;
+        return ((int)kTUTORIAL.RoundOff < SingletonObject<DataManager>.Instance.UserData.TUTORIAL) ? false : true;
     }
 
     public kTUTORIAL GetTutorialType()
