@@ -137,9 +137,9 @@ namespace Bratara
             int _round = SingletonObject<DataManager>.Instance.UserData.ROUND;
             // The _use flag is carried by the event name. Both events have the same four
             // parameters.
-            string _usedText = true == _use ? kTRACKING_NAME.Hint_Use.ToString() : kTRACKING_NAME.Hint_Not_Used.ToString();
+            string _eventName = true == _use ? kTRACKING_NAME.Hint_Use.ToString() : kTRACKING_NAME.Hint_Not_Used.ToString();
 
-            FirebaseAnalytics.LogEvent( _usedText, new Parameter( "NAME", _cs ),
+            FirebaseAnalytics.LogEvent( _eventName, new Parameter( "NAME", _cs ),
                                                    new Parameter( "INDEX", _index ),
                                                    new Parameter( "SELECT_CODE", _choiceCode ),
                                                    new Parameter( "ROUND", _round ) );

@@ -256,10 +256,9 @@ namespace Bratara
             // Requests an id token because RequestLoginGoogle needs one to build the Firebase
             // credential.
             var config = new PlayGamesClientConfiguration.Builder().RequestIdToken().RequestEmail().Build();
-            bool _isLogEnable = false;
 
             PlayGamesPlatform.InitializeInstance(config);
-			PlayGamesPlatform.DebugLogEnabled = _isLogEnable;
+			PlayGamesPlatform.DebugLogEnabled = false;
 			PlayGamesPlatform.Activate();
 
 			Social.localUser.Authenticate((bool success, string result) =>
@@ -367,7 +366,7 @@ namespace Bratara
                 return errorMsg;
 
             // A canceled task has no exception.
-            errorMsg = bCanceled == true ? "Canceled" : _task.Exception.Message.ToString();
+            errorMsg = bCanceled == true ? "Canceled" : _task.Exception.Message;
 
             return errorMsg;
         }

@@ -93,9 +93,7 @@ namespace Bratara
 		/// </summary>
 		private IEnumerator LoadLocalFile(string _bundleName, Hash128 _hash, Action<string, string, AssetBundle> _callback)
 		{
-			string sPath = string.Empty;
-
-			sPath = Application.streamingAssetsPath + "/";
+			string sPath = Application.streamingAssetsPath + "/";
 
 			var cacheBundle	= new CachedAssetBundle(_bundleName, _hash);
 			// Passing a CachedAssetBundle stores the bundle in Unity's cache, so a later

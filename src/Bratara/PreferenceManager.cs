@@ -47,15 +47,12 @@ namespace Bratara
             if (_type == EncryptManager.kTYPE.Base64)
                 _text = SingletonObject<EncryptManager>.Instance.EncryptBase64( _text );
 
-            Type _name = typeof( T );
-            PlayerPrefs.SetString( _name.Name, _text );
+            PlayerPrefs.SetString( typeof( T ).Name, _text );
         }
 
         public T Load<T>( EncryptManager.kTYPE _type = EncryptManager.kTYPE.None ) where T : class, new()
         {
-            Type _type2 = typeof( T );
-
-            string _text = PlayerPrefs.GetString( _type2.Name );
+            string _text = PlayerPrefs.GetString( typeof( T ).Name );
             if (true == string.IsNullOrEmpty( _text ))
             {
                 // Missing or empty data yields a T with default field values.
@@ -70,8 +67,7 @@ namespace Bratara
 
         public bool HasKey<T>()
         {
-            Type _type = typeof( T );
-            return PlayerPrefs.HasKey( _type.Name.ToString() );
+            return PlayerPrefs.HasKey( typeof( T ).Name );
         }
     }
 }

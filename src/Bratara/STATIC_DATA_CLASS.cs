@@ -592,10 +592,10 @@ namespace Bratara
         {
             // The default outfit is set in the constructor so that a freshly created save never
             // has empty slots. The dyeing fields stay at zero.
-            HAIR = 125101;
-            TOP = 125201;
-            BOTTOM = 125301;
-            ACC = 125401;
+            HAIR = Constants.kBASED_EQUIP_HAIR;
+            TOP = Constants.kBASED_EQUIP_TOP;
+            BOTTOM = Constants.kBASED_EQUIP_BOTTOMS;
+            ACC = Constants.kBASED_EQUIP_ACC;
         }
     }
 
