@@ -55,7 +55,7 @@ public sealed class UIAlbumCharacterSlot : H5Object
         SingletonObject<SpriteManager>.Instance.SetFaceIcon(m_SpriteOfIcon, m_Data.INDEX);
 
         // ENABLE 0 marks a character as coming soon; its name is blanked and taps are ignored.
-        bool enabled            = (0 == m_Data.ENABLE) ? false : true;
+        bool enabled            = ((int)kENABLE.kFalse == m_Data.ENABLE) ? false : true;
         m_RootOfFrame.SetActive(enabled);
         m_RootOfComingSoon.SetActive(false == enabled);
 

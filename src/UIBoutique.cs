@@ -48,8 +48,7 @@ public sealed class UIBoutique : H5Layer
 
     public override void Notify(Enum _value)
     {
-        kNOTIFY n = ExtensionManager.Parse<kNOTIFY>(_value);
-        switch(n)
+        switch(ExtensionManager.Parse<kNOTIFY>(_value))
         {
             case kNOTIFY.BuyItem:
                 // The flag is only set, never cleared, so one purchase sends the close path to the

@@ -61,9 +61,9 @@ public sealed class UIBoutiqueSlot : H5Object
         if(DataManager.Instance.HasMoney(Constants.kITEM_CASH, m_Data.PRICE, true) == false)
             return;
         
-        string cnt = SingletonGameObject<TextManager>.Instance.GetTextFormat(900011, new int[]{m_Data.ITEM_CODE});
+        string message = SingletonGameObject<TextManager>.Instance.GetTextFormat(900011, new int[]{m_Data.ITEM_CODE});
         UIPopup popup = GameManager.Instance.GetObject<UIPopup>();
-        popup.UpdateUI(cnt);
+        popup.UpdateUI(message);
         popup.UpdateCancelBtn(true, null, 900010);
         popup.UpdateConfirmBtn(true, ()=>BuyItem(), 900009);
         popup.Show();

@@ -163,8 +163,8 @@ public sealed class UICharacter : H5Layer
             case kEFFECT.ZoomIn:                                                    //줌 연출
                 // Scale runs linearly from 1 to kMAX_SCALE. With the default 1.5, progress 0.5
                 // gives a scale of 1.25.
-                float calc = 1f + (kMAX_SCALE - 1f) * progress;
-                m_Panel.cachedTransform.localScale = new Vector3(calc,calc,calc);
+                float scale = 1f + (kMAX_SCALE - 1f) * progress;
+                m_Panel.cachedTransform.localScale = new Vector3(scale,scale,scale);
                 break;
         }
 
@@ -282,11 +282,11 @@ public sealed class UICharacter : H5Layer
     {
         // Code 1 treats face value 1 (kFACE.None) as "no face overlay"; every other code treats 0
         // (kFACE.Basic) that way.
-        bool isAri = _charCode == 1 ? true : false;
+        bool isAri = _charCode == (int)kCHAR_INDEX.Arieta ? true : false;
         if (_diffChar)
         {
             //이전과 표정이 다르거나, 캐릭터가 다른데 아무것도 아닌 표정이 주어진 경우
-            if ((isAri && _face != 1) || (isAri == false && _face != 0))
+            if ((isAri && _face != (int)kFACE.None) || (isAri == false && _face != (int)kFACE.Basic))
             {
                 //기본 표정을 변경
                 m_SpriteFace.spriteName = _face.Parse<kFACE>().ToString();
@@ -304,7 +304,7 @@ public sealed class UICharacter : H5Layer
 
         }
         //이전과 표정이 다르고 아무것도 아닌 표정이 아닌 경우
-        else if ((isAri && m_nPrevFaceCode != 1 && _face == 1) || (isAri == false && m_nPrevFaceCode != 0 && _face == 0))
+        else if ((isAri && m_nPrevFaceCode != (int)kFACE.None && _face == (int)kFACE.None) || (isAri == false && m_nPrevFaceCode != (int)kFACE.Basic && _face == (int)kFACE.Basic))
         {
             // Changing to the blank face fades the current face out from 1 to 0 instead of
             // swapping the sprite.
@@ -328,11 +328,11 @@ public sealed class UICharacter : H5Layer
         m_SpriteFace.cachedTransform.localPosition = m_CharacterConstants.GetFacePos(_charCode);
         m_SpriteFace.MakePixelPerfect();
 
-        // The eye sprite and its animation are used only for code 1. Faces 3, 9 and 11 hide them,
+        // The eye sprite and its animation are used only for Arieta. The Laugh, Closed and Shy faces hide them,
         // and they are re-enabled only if they are currently off.
-        if(_charCode == 1)
+        if(_charCode == (int)kCHAR_INDEX.Arieta)
         {
-            if(_face == 3 || _face == 9 || _face == 11)
+            if(_face == (int)kFACE.Laugh || _face == (int)kFACE.Closed || _face == (int)kFACE.Shy)
             {
                 m_Animation.enabled = false;
                 m_SpriteOfEye.cachedGameObject.SetActive(false);
@@ -450,7 +450,7 @@ public sealed class UICharacter : H5Layer
     {
         // Clothes textures are drawn only for code 1, using the player's saved outfit. Other
         // characters have every clothing layer turned off.
-        if (_code != 1)
+        if (_code != (int)kCHAR_INDEX.Arieta)
         {
             m_TextureOfAccFront.enabled = false;
             m_TextureOfAccBack.enabled = false;

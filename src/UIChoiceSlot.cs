@@ -223,7 +223,7 @@ public sealed class UIChoiceSlot : H5Object
     private void EndEffect()
     {
         
-        SingletonGameObject<GameManager>.Instance.Notify<UITalkBox>(UIAsset.kNOTIFY.EnableEscapeButton);
+        SingletonGameObject<GameManager>.Instance.Notify<UITalkBox>(UITalkBox.kNOTIFY.EnableEscapeButton);
         // A choice that leads to an ending checks the ending instead of moving to the next line.
         // The choice slots are disposed either way.
         if (m_Data.ENDING_CHOICE != 0)

@@ -129,11 +129,11 @@ public sealed class UIConfig : H5Layer
     SingletonGameObject<SoundManager>.Instance.PlayEffect(kSOUND_EFFECT.Touch);
 
     // Login type 1 asks for confirmation first; every other type signs out at once.
-    if (SingletonObject<DataManager>.Instance.GetConfigData().LOGIN_TYPE == 1)
+    if (SingletonObject<DataManager>.Instance.GetConfigData().LOGIN_TYPE == (int)kLOGIN_TYPE.Google)
     {
       UIPopup _popup = SingletonGameObject<GameManager>.Instance.GetObject<UIPopup>();
       _popup.UpdateUI(900054);
-      _popup.UpdateCancelBtn(true, null, 900002);
+      _popup.UpdateCancelBtn(true, null, Constants.kTEXT_CANCEL);
       _popup.UpdateConfirmBtn(true, delegate()
       {
         // Auto-login is cleared before the Firebase sign-out and the restart.
@@ -141,7 +141,7 @@ public sealed class UIConfig : H5Layer
         SingletonGameObject<FirebaseManager>.Instance.SignOut();
         Initialization _initialization = SingletonObject<UtilManager>.Instance.FindObject<Initialization>(kTAG.Initialization.ToString());
         _initialization.RestartGame();
-      }, 900001);
+      }, Constants.kTEXT_CONFIRM);
       _popup.Show();
     }
     else

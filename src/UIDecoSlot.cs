@@ -107,7 +107,7 @@ public sealed class UIDecoSlot : H5Object
     string _message = SingletonGameObject<TextManager>.Instance.GetTextFormat(900068, m_Data.PRICE.ToString());
     UIPopup _popup = SingletonGameObject<GameManager>.Instance.GetObject<UIPopup>();
     _popup.UpdateUI(_message);
-    _popup.UpdateCancelBtn(true, null, 900002);
+    _popup.UpdateCancelBtn(true, null, Constants.kTEXT_CANCEL);
     _popup.UpdateConfirmBtn(true, delegate()
     {
       SingletonObject<NetworkManager>.Instance.ReqSellItem(m_Data.ITEM_CODE, m_Data.PRICE, delegate ()

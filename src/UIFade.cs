@@ -138,7 +138,7 @@ public sealed class UIFade : H5Layer
     /// <summary>
     /// The layer is popped before the callback runs, so the callback already sees the fade closed.
     /// </summary>
-    private void ExecuteCallback(bool _fadeOutCallback, bool _popUI)
+    private void ExecuteCallback(bool _fadeOut, bool _popUI)
     {
         if (_popUI)
         {
@@ -147,6 +147,6 @@ public sealed class UIFade : H5Layer
         }
 
         if (m_Callback == null) return;
-        m_Callback(_fadeOutCallback);
+        m_Callback(_fadeOut);
     }
 }

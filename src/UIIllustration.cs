@@ -85,8 +85,7 @@ public sealed class UIIllustration : H5Layer
     m_fFadeTime -= Time.deltaTime;
     // For example, with a 1 s fade and 0.25 s left, alpha is 0.75. Once the time goes past zero,
     // alpha goes above 1 before the flag clears.
-    float _alpha = 1.0f - (m_fFadeTime / kFADE_IN_TIME);
-    m_Texture.alpha = _alpha;
+    m_Texture.alpha = 1.0f - (m_fFadeTime / kFADE_IN_TIME);
 
     if (m_fFadeTime <= 0.0f)
     {

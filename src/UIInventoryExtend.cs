@@ -101,11 +101,11 @@ public sealed class UIInventoryExtend : H5Object
         string content = string.Format( TextManager.Instance.GetText( 920001), m_Data.PRICE);
         UIPopup popup = GameManager.Instance.GetObject<UIPopup>();
         popup.UpdateUI( content);
-        popup.UpdateCancelBtn(true, null, 900002 );
+        popup.UpdateCancelBtn(true, null, Constants.kTEXT_CANCEL );
         popup.UpdateConfirmBtn(true, delegate ()
         {
             ExtendInventory(false);
-        }, 900001);
+        }, Constants.kTEXT_CONFIRM);
         popup.Show();
     }
 

@@ -92,11 +92,11 @@ public sealed class UIItemDetail : H5Layer
             {
                 StringBuilder sb = new StringBuilder();
 
-                ParseToAbility( sb, 190001, data.USE_ARI_INTELLECT);
-                ParseToAbility( sb, 190002, data.USE_ARI_CHARM);
-                ParseToAbility( sb, 190003, data.USE_ARI_SOCIALITY);
-                ParseToAbility( sb, 190004, data.USE_ARI_SENSITIVITY);
-                ParseToAbility( sb, 190005, data.USE_ARI_MENTAL);
+                ParseToAbility( sb, (int)kSTATUS.Intellect, data.USE_ARI_INTELLECT);
+                ParseToAbility( sb, (int)kSTATUS.Charm, data.USE_ARI_CHARM);
+                ParseToAbility( sb, (int)kSTATUS.Sociality, data.USE_ARI_SOCIALITY);
+                ParseToAbility( sb, (int)kSTATUS.Sensitivity, data.USE_ARI_SENSITIVITY);
+                ParseToAbility( sb, (int)kSTATUS.Mental, data.USE_ARI_MENTAL);
 
                 m_LabelOfAbility.text = sb.ToString();
                 m_LabelOfAbility.enabled = true;
@@ -170,7 +170,7 @@ public sealed class UIItemDetail : H5Layer
         {
             if (DataManager.Instance.IsStatusItemUsable(m_nItemCode) == false)
             {
-                ShowCantNotUseToast();
+                ShowCantUseToast();
                 return;
             }
 
@@ -188,11 +188,11 @@ public sealed class UIItemDetail : H5Layer
 				direction.UpdateUI( data);
 
 				// update status value
-				DataManager.Instance.AddStatusValue( 190001, data.USE_ARI_INTELLECT);
-				DataManager.Instance.AddStatusValue( 190002, data.USE_ARI_CHARM);
-				DataManager.Instance.AddStatusValue( 190003, data.USE_ARI_SOCIALITY);
-				DataManager.Instance.AddStatusValue( 190004, data.USE_ARI_SENSITIVITY);
-				DataManager.Instance.AddStatusValue( 190005, data.USE_ARI_MENTAL);
+				DataManager.Instance.AddStatusValue( (int)kSTATUS.Intellect, data.USE_ARI_INTELLECT);
+				DataManager.Instance.AddStatusValue( (int)kSTATUS.Charm, data.USE_ARI_CHARM);
+				DataManager.Instance.AddStatusValue( (int)kSTATUS.Sociality, data.USE_ARI_SOCIALITY);
+				DataManager.Instance.AddStatusValue( (int)kSTATUS.Sensitivity, data.USE_ARI_SENSITIVITY);
+				DataManager.Instance.AddStatusValue( (int)kSTATUS.Mental, data.USE_ARI_MENTAL);
 
                 // use item
                 DataManager.Instance.UseItem(m_nItemCode, 1);
@@ -248,9 +248,9 @@ public sealed class UIItemDetail : H5Layer
             }
         }
         
-        string toastContent = TextManager.Instance.GetTextFormat( 900011, m_StyleItemData.ITEM_CODE);
+        string message = TextManager.Instance.GetTextFormat( 900011, m_StyleItemData.ITEM_CODE);
         UIPopup popup = GameManager.Instance.GetObject<UIPopup>();
-        popup.UpdateUI(toastContent);
+        popup.UpdateUI(message);
         popup.UpdateCancelBtn(true, null, 900010);
         popup.UpdateConfirmBtn(true, BuyStyleItem, 900009);
         popup.Show();
@@ -286,7 +286,7 @@ public sealed class UIItemDetail : H5Layer
 		});
 	}
 
-	private void ShowCantNotUseToast()
+	private void ShowCantUseToast()
 	{
 		bool isAdd = false;
 		ITEM_ATTRIBUTE_DATA data = DataManager.Instance.GetItemAttributeData(m_nItemCode);
@@ -297,7 +297,7 @@ public sealed class UIItemDetail : H5Layer
 		if( data.USE_ARI_INTELLECT != 0 &&
 			DataManager.Instance.IsStatusItemUsable( kSTATUS.Intellect, data.USE_ARI_INTELLECT) == false)
 		{
-			sb.Append(TextManager.Instance.GetText(190001));
+			sb.Append(TextManager.Instance.GetText((int)kSTATUS.Intellect));
 			isAdd = true;
 		}
 
@@ -307,7 +307,7 @@ public sealed class UIItemDetail : H5Layer
 			if (isAdd)
 				sb.Append(",");
 			
-			sb.Append(TextManager.Instance.GetText(190002));
+			sb.Append(TextManager.Instance.GetText((int)kSTATUS.Charm));
 			isAdd = true;
 		}
 
@@ -317,7 +317,7 @@ public sealed class UIItemDetail : H5Layer
 			if( isAdd)
 				sb.Append(",");
 			
-			sb.Append(TextManager.Instance.GetText(190003));
+			sb.Append(TextManager.Instance.GetText((int)kSTATUS.Sociality));
 			isAdd = true;
 		}
 
@@ -327,7 +327,7 @@ public sealed class UIItemDetail : H5Layer
 			if( isAdd)
 				sb.Append(",");
 			
-			sb.Append(TextManager.Instance.GetText(190004));
+			sb.Append(TextManager.Instance.GetText((int)kSTATUS.Sensitivity));
 			isAdd = true;
 		}
 
@@ -337,7 +337,7 @@ public sealed class UIItemDetail : H5Layer
 			if( isAdd)
 				sb.Append(",");
 			
-			sb.Append(TextManager.Instance.GetText(190005));
+			sb.Append(TextManager.Instance.GetText((int)kSTATUS.Mental));
 			isAdd = true;
 		}
 

@@ -98,7 +98,7 @@ public sealed class UILetter : H5Layer
 	void UpdateStatusCondition(int _sundayIndex)
 	{
 		// Counts the stats that got a slot, for the padding below.
-		var SLOT_CNT = 0;
+		var slotCount = 0;
 		STATUS_PTS_DATA data = SingletonObject<DataManager>.Instance.GetStatusPtsData (_sundayIndex);
 
 		for(var i=0; i<5; ++i) {
@@ -107,23 +107,23 @@ public sealed class UILetter : H5Layer
 
 			switch(i) {
 			case 0:
-				itemCode = 190001;
+				itemCode = (int)kSTATUS.Intellect;
 				itemValue = data.INTELLECT;
 				break;
 			case 1:
-				itemCode = 190002;
+				itemCode = (int)kSTATUS.Charm;
 				itemValue = data.CHARM;
 				break;
 			case 2:
-				itemCode = 190003;
+				itemCode = (int)kSTATUS.Sociality;
 				itemValue = data.SOCIALITY;
 				break;
 			case 3:
-				itemCode = 190004;
+				itemCode = (int)kSTATUS.Sensitivity;
 				itemValue = data.SENSITIVITY;
 				break;
 			case 4:
-				itemCode = 190005;
+				itemCode = (int)kSTATUS.Mental;
 				itemValue = data.MENTAL;
 				break;
 			}
@@ -135,12 +135,12 @@ public sealed class UILetter : H5Layer
 			var slot = SingletonGameObject<PoolManager>.Instance.Pop<UILetterCondition> (m_RootOfStatusCondition);
 			slot.UpdateStatusUI (itemCode, itemValue);
 			m_ListOfStatus.Add (slot);
-			++SLOT_CNT;
+			++slotCount;
 		}
 
 		// Empty slots pad the list to at least two entries. Three or more real stats add no
 		// padding.
-		for (var i = SLOT_CNT; i < 2; ++i) {
+		for (var i = slotCount; i < 2; ++i) {
 			var slot = SingletonGameObject<PoolManager>.Instance.Pop<UILetterCondition> (m_RootOfStatusCondition);
 			slot.UpdateStatusUI (0, 0);
 			m_ListOfStatus.Add (slot);

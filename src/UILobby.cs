@@ -96,13 +96,13 @@ public sealed class UILobby : H5Layer
 	{
 		UIPopup popup = SingletonGameObject<GameManager>.Instance.GetObject<UIPopup>();
 		popup.UpdateUI(900000);
-		popup.UpdateCancelBtn(true, null, 900002);
+		popup.UpdateCancelBtn(true, null, Constants.kTEXT_CANCEL);
 		popup.UpdateConfirmBtn(true, () => 
 		{
 			// Registers the push before killing the app, the same as when focus is lost.
 			RegistLocalPush();
 			SingletonObject<UtilManager>.Instance.KillApp();
-		}, 900001);
+		}, Constants.kTEXT_CONFIRM);
 		popup.Show();
 	}
 
@@ -205,7 +205,7 @@ public sealed class UILobby : H5Layer
 
 		// The alarm shows when the remaining time is zero or less. That includes having no quest
 		// or an unstarted one, since both return 0.
-		m_SpriteOfQuestAlarm.enabled = IsCompleteQuest() <= 0 ? true : false;
+		m_SpriteOfQuestAlarm.enabled = GetQuestRemainingSeconds() <= 0 ? true : false;
 	}
 
 	void UpdateUnTouchedTime()
@@ -256,7 +256,7 @@ public sealed class UILobby : H5Layer
 	void UpdateAlarm()
 	{
 		// 퀘스트 알림
-		m_SpriteOfQuestAlarm.enabled = IsCompleteQuest() <= 0 ? true : false;
+		m_SpriteOfQuestAlarm.enabled = GetQuestRemainingSeconds() <= 0 ? true : false;
 
 		// 메일 알림
 		m_SpriteOfMailAlarm.enabled = SingletonObject<DataManager>.Instance.IsNewMail();
@@ -507,7 +507,7 @@ public sealed class UILobby : H5Layer
 	/// Returns the quest's remaining seconds, not a flag. For example, a time of 3600 with 1000
 	/// seconds elapsed and 2 ads of 600 gives 400. Returns 0 when there is no quest or STDT is 0.
 	/// </summary>
-	double IsCompleteQuest()
+	double GetQuestRemainingSeconds()
 	{
 		MY_QUEST_DATA data = SingletonObject<DataManager>.Instance.UserData.QUEST;
 		if (data == null)
@@ -548,7 +548,7 @@ public sealed class UILobby : H5Layer
 			UIPopup popup = SingletonGameObject<GameManager>.Instance.GetObject<UIPopup>();
 			popup.UpdateUI(900003);
 			popup.UpdateCancelBtn(false, null, 0);
-			popup.UpdateConfirmBtn(true, null, 900001);
+			popup.UpdateConfirmBtn(true, null, Constants.kTEXT_CONFIRM);
 			popup.Show();
 		});
 	}
@@ -596,7 +596,7 @@ public sealed class UILobby : H5Layer
 			return;
 		}
 
-		double minute = IsCompleteQuest();
+		double remainingSeconds = GetQuestRemainingSeconds();
 		string title = SingletonGameObject<TextManager>.Instance.GetText(900101);
 		string message = SingletonGameObject<TextManager>.Instance.GetText(9001010);
 	}

@@ -195,8 +195,7 @@ public sealed class UILobbyCharacter : H5Layer
     {
         // The upper bound is exclusive for the int overload, so the tip codes are 1001 to 1050.
         int tipCode = UnityEngine.Random.RandomRange(1001, 1051);
-        string tipText = SingletonGameObject<TextManager>.Instance.GetText(tipCode);
-        m_LabelOfMessage.text = tipText;
+        m_LabelOfMessage.text = SingletonGameObject<TextManager>.Instance.GetText(tipCode);
         m_RootOfTalkBox.transform.localPosition = kLOBBY_TALK_BOX_POS;              //대화 캐릭터 말풍선 위치 로비 위치로 변경
         m_RootOfTalkBox.SetActive(true);
     }

@@ -59,7 +59,6 @@ public sealed class UILoudSpeaker : H5Layer
 		}
 
 		// 스크롤
-		Vector3 pos = m_TransOfRoot.localPosition;
 		float addPos = Time.deltaTime * kSPEED;
 		m_TransOfRoot.localPosition -= new Vector3(addPos, 0f);
 
