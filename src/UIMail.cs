@@ -89,9 +89,6 @@ public sealed class UIMail : H5Layer
 			return;
 		}
 
-		// 에피소드 카운트
-		int episodeDays			= SingletonObject<DataManager>.Instance.UserData.DAYS;
-
 		for (int i = 0, max = list.Count; i < max; i++)
 		{
 			MAIL_DATA data = list[i];
@@ -128,7 +125,7 @@ public sealed class UIMail : H5Layer
 		// 다이아 아이템 생성
 		ITEM_DATA temp = new ITEM_DATA();
 		{
-			temp.ITEM_CODE = 121017;	// 다이아
+			temp.ITEM_CODE = Constants.kTUTORIAL_ITEM;	// 다이아
 			temp.QTY = 1;
 		}
 

@@ -185,8 +185,7 @@ public sealed class UIMailPopup : H5Layer
     {
         UpdateTitle(m_MailData.TITLE);
 
-        string message  = m_MailData.MESSAGE;
-        UpdateMessage(message);
+        UpdateMessage(m_MailData.MESSAGE);
     }
 
     private void UpdateText(int _titleCode, int _messageCode)

@@ -98,8 +98,7 @@ public sealed class UIMailSlot : H5Object
         // 60-character line shows 50 characters and then the ellipsis.
         if (_message.Length > kSUB_STRING_LENGTH)
         {
-            string temp = _message.Substring(0, kSUB_STRING_LENGTH) + "...";
-            sb.Append(temp);
+            sb.Append(_message.Substring(0, kSUB_STRING_LENGTH) + "...");
         }
         else
         {
@@ -117,8 +116,7 @@ public sealed class UIMailSlot : H5Object
     {
         UpdateTitle(m_MailData.TITLE);
 
-        string message  = m_MailData.MESSAGE;
-        UpdateMessage(message);
+        UpdateMessage(m_MailData.MESSAGE);
     }
 
     private void UpdateText(int _titleCode, int _messageCode)

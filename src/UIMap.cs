@@ -340,8 +340,8 @@ public sealed class UIMap : H5Layer
 
             UIPopup ui      = GameManager.Instance.GetObject<UIPopup>();
             ui.UpdateUI(900046);
-            ui.UpdateCancelBtn(true, null, 900002);
-            ui.UpdateConfirmBtn(true, () => GameManager.Instance.Push<UIShop>(Constants.kPREFAB_UI_SHOP), 900001);
+            ui.UpdateCancelBtn(true, null, Constants.kTEXT_CANCEL);
+            ui.UpdateConfirmBtn(true, () => GameManager.Instance.Push<UIShop>(Constants.kPREFAB_UI_SHOP), Constants.kTEXT_CONFIRM);
             ui.Show();
 
             return;

@@ -159,13 +159,11 @@ public class UINoticeSlot : Bratara.H5Object
         // IMAGE_PATH must contain ".png"; otherwise LastIndexOf returns -1 and Substring throws.
         // E.g. "a/b/notice1.png" becomes "notice1" under persistentDataPath, assuming
         // LastOfSlashString keeps the part after the last slash.
-        int nSlashIndex = m_Data.IMAGE_PATH.LastIndexOf(".png");
-        string strRealFilePath = m_Data.IMAGE_PATH.Substring(0, nSlashIndex);
+        int nExtensionIndex = m_Data.IMAGE_PATH.LastIndexOf(".png");
+        string strRealFilePath = m_Data.IMAGE_PATH.Substring(0, nExtensionIndex);
         strRealFilePath = Bratara.ExtensionManager.LastOfSlashString(strRealFilePath);
 
-        string strFilePath = Application.persistentDataPath + "/" + strRealFilePath;
-
-        return strFilePath;
+        return Application.persistentDataPath + "/" + strRealFilePath;
     }
 
     private string GetImageFilePath()

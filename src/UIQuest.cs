@@ -64,7 +64,7 @@ public sealed class UIQuest : Bratara.H5Layer
         // server accepts a random choice.
         if (Bratara.SingletonObject<DataManager>.Instance.UserData.QUEST.QUEST_INDEX == 0)
         {
-            ChoiceQuestInex();
+            ChoiceQuestIndex();
             return;
         }
 
@@ -412,7 +412,7 @@ public sealed class UIQuest : Bratara.H5Layer
 
         UIPopup popup = Bratara.SingletonGameObject<Bratara.GameManager>.Instance.GetObject<UIPopup>();
         popup.UpdateUI(strValue);
-        popup.UpdateCancelBtn(true, null, 900002);
+        popup.UpdateCancelBtn(true, null, Constants.kTEXT_CANCEL);
         popup.UpdateConfirmBtn(true, delegate ()
         {
             Bratara.SingletonObject<NetworkManager>.Instance.ReqReductionQuest(false, nReductionPrice, delegate (long _dt)
@@ -429,7 +429,7 @@ public sealed class UIQuest : Bratara.H5Layer
 
                 Bratara.SingletonGameObject<Bratara.GameManager>.Instance.Notify<UIAsset>(UIAsset.kNOTIFY.UpdateCash);
             });
-        }, 900001);
+        }, Constants.kTEXT_CONFIRM);
         popup.Show();
     }
 
@@ -473,7 +473,7 @@ public sealed class UIQuest : Bratara.H5Layer
     #endregion
 
     /// <summary> 초기 퀘스트 인원 임의로 선정 </summary>
-    private void ChoiceQuestInex()
+    private void ChoiceQuestIndex()
     {
         Bratara.QUEST_DATA data = Bratara.SingletonObject<DataManager>.Instance.GetRandomQuestData(0);
 

@@ -43,10 +43,10 @@ public sealed class UIQuestRefreshPopup : H5Layer
         MY_QUEST_DATA questData = SingletonObject<DataManager>.Instance.UserData.QUEST;
         int iAdDelay = SingletonObject<DataManager>.Instance.GetIValue(Constants.kIVALUE_QUEST_AD_DELAY);
         long lCurrentUTCTime = SingletonObject<NetworkManager>.Instance.GetCurrentUTCTime();
-        // GetDifferentSec returns seconds despite the local name, so the remaining time is the
-        // delay in seconds minus elapsed seconds, e.g. delay 600 and 150 elapsed gives 450.
-        double dMinute = SingletonObject<UtilManager>.Instance.GetDifferentSec(lCurrentUTCTime, questData.AD_VIEW_DT);
-        m_dRemainAdTime = iAdDelay - dMinute;
+        // The remaining time is the delay in seconds minus elapsed seconds, e.g. delay 600 and 150
+        // elapsed gives 450.
+        double dElapsedSec = SingletonObject<UtilManager>.Instance.GetDifferentSec(lCurrentUTCTime, questData.AD_VIEW_DT);
+        m_dRemainAdTime = iAdDelay - dElapsedSec;
 
         UpdateRemainTime();
 
@@ -110,16 +110,16 @@ public sealed class UIQuestRefreshPopup : H5Layer
 
         SingletonGameObject<SoundManager>.Instance.PlayEffect(kSOUND_EFFECT.Touch);
 
-        MY_QUEST_DATA QUEST = SingletonObject<DataManager>.Instance.UserData.QUEST;
+        MY_QUEST_DATA myQuestData = SingletonObject<DataManager>.Instance.UserData.QUEST;
         // The ad can only be offered when no cooldown is pending.
-        if (QUEST.AD_VIEW_DT != 0L)
+        if (myQuestData.AD_VIEW_DT != 0L)
         { return; }
 
         SingletonObject<AdmobManager>.Instance.ShowReward(kADMOB_UNIT_NAME.QuestChange, () =>
             {
                 SingletonObject<AnalyticsManager>.Instance.LogEvent(kTRACKING_NAME.Change_Quest_Ad_View);
 
-                QUEST_DATA questData = SingletonObject<DataManager>.Instance.GetRandomQuestData(QUEST.QUEST_INDEX);
+                QUEST_DATA questData = SingletonObject<DataManager>.Instance.GetRandomQuestData(myQuestData.QUEST_INDEX);
                 SingletonObject<NetworkManager>.Instance.ReqChangeQuestWithAd(questData.INDEX, Refresh);
             });
 

@@ -110,18 +110,18 @@ public sealed class UIShopSlot : H5Object
         {
             switch (m_Data.CODE)
             {
-                case 810006:
+                case Constants.kOFFERWALL_METAPS:
                     // Some offerwalls first ask the Android side for permission, and the result is
                     // routed through CheckAndroidPermission.
                     SingletonGameObject<AndroidManager>.Instance.CallMethod("checkMetapsPermission", (_success) => CheckAndroidPermission(_success));
                     break;
-                case 810007:
+                case Constants.kOFFERWALL_TAPJOY:
                     CheckAndroidPermission(true);
                     break;
-                case 810008:
+                case Constants.kOFFERWALL_ADPOPCORN:
                     SingletonGameObject<AndroidManager>.Instance.CallMethod("checkAdPopCornPermission", (_success) => CheckAndroidPermission(_success));
                     break;
-                case 810009:
+                case Constants.kVIDEO_AD:
                     ShowRewardVideo();
                     break;
             }
@@ -231,13 +231,13 @@ public sealed class UIShopSlot : H5Object
 
         switch (m_Data.CODE)
         {
-            case 810006:
+            case Constants.kOFFERWALL_METAPS:
                 SingletonGameObject<MetapsManager>.Instance.Show();
                 break;
-            case 810007:
+            case Constants.kOFFERWALL_TAPJOY:
                 SingletonGameObject<TapjoyManager>.Instance.Show();
                 break;
-            case 810008:
+            case Constants.kOFFERWALL_ADPOPCORN:
                 SingletonGameObject<AdPopCornManager>.Instance.Show();
                 break;
         }

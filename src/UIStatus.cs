@@ -109,7 +109,7 @@ public sealed class UIStatus : H5Layer
             int iCode = (int)arrayEnums.GetValue(i);
             // These two codes are skipped, but the position below still uses i, so their rows stay
             // as empty gaps.
-            if (iCode == 190006 || iCode == 190007)
+            if (iCode == (int)kSTATUS.Sum || iCode == (int)kSTATUS.Average)
             { continue; }
 
             UIStatusSlot eSlot = SingletonGameObject<PoolManager>.Instance.Pop<UIStatusSlot>(CacheTransform);
@@ -145,9 +145,9 @@ public sealed class UIStatus : H5Layer
             if (builder.Length != 0)
             { builder.Append("\n"); }
 
-            var sUI_NAME = SingletonGameObject<TextManager>.Instance.GetText(eSlot.GetStatusCode());
+            var sStatusName = SingletonGameObject<TextManager>.Instance.GetText(eSlot.GetStatusCode());
             var text = SingletonGameObject<TextManager>.Instance.GetText(iChangedValue > 0 ? 891001 : 891002);
-            text = string.Format(text, sUI_NAME, iChangedValue);
+            text = string.Format(text, sStatusName, iChangedValue);
             builder.Append(text);
         }
 

@@ -84,9 +84,9 @@ public sealed class UIStyleShop : H5Layer
         // leaves the grid empty.
         UpdateTab(kSTYLE_TYPE.Hair);
 
-        var UIAsset = GameManager.Instance.GetObject<UIAsset>();
-        UIAsset.Notify(UIAsset.kNOTIFY.EnableEscapeButton);
-        UIAsset.SetEscapeCallback(OnEscapeEvent);
+        var uiAsset = GameManager.Instance.GetObject<UIAsset>();
+        uiAsset.Notify(UIAsset.kNOTIFY.EnableEscapeButton);
+        uiAsset.SetEscapeCallback(OnEscapeEvent);
     }
 
     public override void OnEscapeEvent()
@@ -165,11 +165,11 @@ public sealed class UIStyleShop : H5Layer
             if (whereData.BUY == 0)
                 continue;
 
-            var soltObj = PoolManager.Instance.Pop<UIStyleShopSlot>(m_GridOfProduct.transform);
-            soltObj.UpdateUI(whereData, OnSelectedSlot);
-            soltObj.name = whereData.ITEM_CODE.ToString();
+            var slotObj = PoolManager.Instance.Pop<UIStyleShopSlot>(m_GridOfProduct.transform);
+            slotObj.UpdateUI(whereData, OnSelectedSlot);
+            slotObj.name = whereData.ITEM_CODE.ToString();
 
-            m_ListOfSlot.Add(soltObj);
+            m_ListOfSlot.Add(slotObj);
         }
 
         // An empty tab passes null, which hides the detail panel.

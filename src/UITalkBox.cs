@@ -808,12 +808,12 @@ public sealed class UITalkBox : H5Layer
         //포기하시겠습니까?
         UIPopup popup = SingletonGameObject<GameManager>.Instance.GetObject<UIPopup>();
         popup.UpdateUI(950001);
-        popup.UpdateCancelBtn(true, null, 900002);
+        popup.UpdateCancelBtn(true, null, Constants.kTEXT_CANCEL);
         popup.UpdateConfirmBtn(true, () =>
         {
             SingletonGameObject<ScriptManager>.Instance.Notify(ScriptManager.kNOTIFY.GiveUp);
         }
-        , 900001);
+        , Constants.kTEXT_CONFIRM);
 
         popup.Show();
     }
@@ -872,12 +872,12 @@ public sealed class UITalkBox : H5Layer
             //정말로 패싱을 사용하시겠습니까?
             UIPopup popup = SingletonGameObject<GameManager>.Instance.GetObject<UIPopup>();
             popup.UpdateUI(900046);
-            popup.UpdateCancelBtn(true, null, 900002);
+            popup.UpdateCancelBtn(true, null, Constants.kTEXT_CANCEL);
             popup.UpdateConfirmBtn(true, () =>
             {
                 SingletonGameObject<GameManager>.Instance.Push<UIShop>(Constants.kPREFAB_UI_SHOP, null);
             }
-            , 900001);
+            , Constants.kTEXT_CONFIRM);
 
             popup.Show();
             return;

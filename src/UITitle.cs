@@ -57,8 +57,8 @@ public sealed class UITitle : H5Layer
     {
         UIPopup _popup = SingletonGameObject<GameManager>.Instance.GetObject<UIPopup>();
         _popup.UpdateUI(900000);
-        _popup.UpdateCancelBtn(true, null, 900002);
-        _popup.UpdateConfirmBtn(true, () => SingletonObject<UtilManager>.Instance.KillApp(), 900001);
+        _popup.UpdateCancelBtn(true, null, Constants.kTEXT_CANCEL);
+        _popup.UpdateConfirmBtn(true, () => SingletonObject<UtilManager>.Instance.KillApp(), Constants.kTEXT_CONFIRM);
         _popup.Show();
     }
 
@@ -193,12 +193,12 @@ public sealed class UITitle : H5Layer
 
         UIPopup _popup = SingletonGameObject<GameManager>.Instance.GetObject<UIPopup>();
         _popup.UpdateUI(900053);
-        _popup.UpdateCancelBtn(true, null, 900002);
+        _popup.UpdateCancelBtn(true, null, Constants.kTEXT_CANCEL);
         // Guest sign-in goes through a confirmation popup, and Cancel does nothing.
         _popup.UpdateConfirmBtn(true, () =>
         {
             SingletonObject<NetworkManager>.Instance.ReqSignIn(kLOGIN_TYPE.Guest);
-        }, 900001);
+        }, Constants.kTEXT_CONFIRM);
 
         _popup.Show();
     }

@@ -248,8 +248,7 @@ public sealed class UIValidClient : H5Layer
 
     private void LoadServerBundle(int _bundleVersion)
     {
-        string _platform = string.Empty;
-        _platform = "Android";
+        string _platform = "Android";
 
         string _path = string.Format("{0}/{1}/", _platform, _bundleVersion);
         CONFIG_DATA _local = SingletonObject<DataManager>.Instance.GetConfigData();

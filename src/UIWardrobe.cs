@@ -34,7 +34,7 @@ public sealed class UIWardrobe : H5Layer
     {
         // Slots go back to the pool first, then the lobby character is moved back to the center,
         // re-dressed and returned to its normal depth.
-        DiseposeSlot();
+        DisposeSlot();
 
         // 로비UI 복원 (왼쪽에서 가운데로 이동)
         SingletonGameObject<GameManager>.Instance.Notify<UILobby>(UILobby.kNOTIFY.ShowUI);
@@ -92,7 +92,7 @@ public sealed class UIWardrobe : H5Layer
     }
 
     // 슬롯 제거
-    private void DiseposeSlot()
+    private void DisposeSlot()
     {
         int _max = m_List.Count;
         for (int i = 0; i < _max; ++i)
@@ -119,10 +119,10 @@ public sealed class UIWardrobe : H5Layer
             // shared description instead of a status description.
             switch (_equipCode)
             {
-                case 125101:
-                case 125201:
-                case 125301:
-                case 125401:
+                case Constants.kBASED_EQUIP_HAIR:
+                case Constants.kBASED_EQUIP_TOP:
+                case Constants.kBASED_EQUIP_BOTTOMS:
+                case Constants.kBASED_EQUIP_ACC:
                     m_LabelOfEquipItemDesc.text = SingletonGameObject<TextManager>.Instance.GetText(910055);
                     break;
                 default:
@@ -155,7 +155,7 @@ public sealed class UIWardrobe : H5Layer
         }
 
         // 갱신 전에 이전 슬롯을 정리한다.
-        DiseposeSlot();
+        DisposeSlot();
 
         m_StyleType = _type;
 
@@ -192,19 +192,19 @@ public sealed class UIWardrobe : H5Layer
         switch (m_StyleType)
         {
             case kSTYLE_TYPE.Hair:
-                _baseCode = 125101;
+                _baseCode = Constants.kBASED_EQUIP_HAIR;
                 break;
 
             case kSTYLE_TYPE.Top:
-                _baseCode = 125201;
+                _baseCode = Constants.kBASED_EQUIP_TOP;
                 break;
 
             case kSTYLE_TYPE.Bottoms:
-                _baseCode = 125301;
+                _baseCode = Constants.kBASED_EQUIP_BOTTOMS;
                 break;
 
             case kSTYLE_TYPE.Acc:
-                _baseCode = 125401;
+                _baseCode = Constants.kBASED_EQUIP_ACC;
                 break;
         }
 

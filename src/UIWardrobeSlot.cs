@@ -149,8 +149,8 @@ public sealed class UIWardrobeSlot : H5Object
 
         var popup = SingletonGameObject<GameManager>.Instance.GetObject<UIPopup>();
         popup.UpdateUI(892004);
-        popup.UpdateCancelBtn(true, null, 900002);
-        popup.UpdateConfirmBtn(true, ReqDyeing, 900001);
+        popup.UpdateCancelBtn(true, null, Constants.kTEXT_CANCEL);
+        popup.UpdateConfirmBtn(true, ReqDyeing, Constants.kTEXT_CONFIRM);
         popup.Show();
     }
 
@@ -162,7 +162,7 @@ public sealed class UIWardrobeSlot : H5Object
         var contents    = SingletonGameObject<TextManager>.Instance.GetTextFormat(900068, style_data.PRICE.ToString());
         var popup       = SingletonGameObject<GameManager>.Instance.GetObject<UIPopup>();
         popup.UpdateUI(contents);
-        popup.UpdateCancelBtn(true, null, 900002);
+        popup.UpdateCancelBtn(true, null, Constants.kTEXT_CANCEL);
         popup.UpdateConfirmBtn(true, delegate ()
         {
             SingletonObject<NetworkManager>.Instance.ReqSellItem(m_Data.ITEM_CODE, style_data.PRICE, delegate ()
