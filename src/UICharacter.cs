@@ -328,8 +328,8 @@ public sealed class UICharacter : H5Layer
         m_SpriteFace.cachedTransform.localPosition = m_CharacterConstants.GetFacePos(_charCode);
         m_SpriteFace.MakePixelPerfect();
 
-        // The eye sprite and its animation are used only for Arieta. The Laugh, Closed and Shy faces hide them,
-        // and they are re-enabled only if they are currently off.
+        // The eye sprite and its animation are used only for Arieta. The Laugh, Closed and Shy faces
+        // hide them, and they are re-enabled only if they are currently off.
         if(_charCode == (int)kCHAR_INDEX.Arieta)
         {
             if(_face == (int)kFACE.Laugh || _face == (int)kFACE.Closed || _face == (int)kFACE.Shy)
