@@ -33,6 +33,14 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void TheFreeHintShowsCedricsFaceOnThePalaceGarden()
+		{
+			var game = GameSession.InLobby(("DAYS", 2), ("DAY_OF_TIME", 2));
+			game.Run("press UILobby OnBtnMap", "frames 120", "press UIMap OnBtnRoyalPalace", "frames 10");
+			Assert.Contains("m_SpriteOfFace [sprite CHAR_MINI_FACE_3]", game.Screen);
+		}
+
+		[Fact]
 		public void TheFestivalPlacesLeaveWithTheFestivalMap()
 		{
 			// day 6 opens on the festival map and its two places

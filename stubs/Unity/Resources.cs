@@ -240,6 +240,8 @@ namespace UnityEngine
 					{
 						var comp = child.AddComponent(ft);
 						Fill(comp, child, _depth + 1);
+						// each sprite of a prefab has its atlas; here a blank one
+						if (comp is UISprite sprite) sprite.atlas = (UIAtlas)LoadFile("", typeof(UIAtlas));
 						f.SetValue(_target, comp);
 					}
 				}
